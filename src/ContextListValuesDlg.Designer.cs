@@ -1,0 +1,73 @@
+namespace RevitToDWG
+{
+   partial class ContextListValuesDlg
+   {
+      private System.Windows.Forms.Button butImp;
+      private System.Windows.Forms.Button butSave;
+      private System.Windows.Forms.Button butCancel;
+      private System.Windows.Forms.DataGridView dataGridView;
+      private System.ComponentModel.IContainer components = null;
+
+      protected override void Dispose( bool disposing )
+      {
+         if ( disposing && components != null )
+         {
+            components.Dispose();
+         }
+         base.Dispose( disposing );
+      }
+
+      private void InitializeComponent()
+      {
+         System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager( typeof( ContextListValuesDlg ) );
+         this.butImp = new System.Windows.Forms.Button();
+         this.butSave = new System.Windows.Forms.Button();
+         this.butCancel = new System.Windows.Forms.Button();
+         this.dataGridView = new System.Windows.Forms.DataGridView();
+         ( (System.ComponentModel.ISupportInitialize)( this.dataGridView ) ).BeginInit();
+         this.SuspendLayout();
+         // 
+         // butImp
+         // 
+         resources.ApplyResources( this.butImp, "butImp" );
+         this.butImp.Name = "butImp";
+         this.butImp.UseVisualStyleBackColor = true;
+         this.butImp.Click += new System.EventHandler( this.butImp_Click_1 );
+         // 
+         // butSave
+         // 
+         resources.ApplyResources( this.butSave, "butSave" );
+         this.butSave.Name = "butSave";
+         this.butSave.UseVisualStyleBackColor = true;
+         this.butSave.Click += new System.EventHandler( this.butSave_Click_1 );
+         // 
+         // butCancel
+         // 
+         resources.ApplyResources( this.butCancel, "butCancel" );
+         this.butCancel.Name = "butCancel";
+         this.butCancel.UseVisualStyleBackColor = true;
+         this.butCancel.Click += new System.EventHandler( this.butCancel_Click_1 );
+         // 
+         // dataGridView
+         // 
+         resources.ApplyResources( this.dataGridView, "dataGridView" );
+         this.dataGridView.AllowUserToResizeRows = false;
+         this.dataGridView.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.Fill;
+         this.dataGridView.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+         this.dataGridView.Name = "dataGridView";
+         // 
+         // ContextListValuesDlg
+         // 
+         resources.ApplyResources( this, "$this" );
+         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+         this.Controls.Add( this.butImp );
+         this.Controls.Add( this.butSave );
+         this.Controls.Add( this.butCancel );
+         this.Controls.Add( this.dataGridView );
+         this.Name = "ContextListValuesDlg";
+         this.Load += new System.EventHandler( this.ContextListValuesDlg_Load );
+         ( (System.ComponentModel.ISupportInitialize)( this.dataGridView ) ).EndInit();
+         this.ResumeLayout( false );
+      }
+   }
+}

@@ -1,0 +1,185 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using ComboBox = System.Windows.Forms.ComboBox;
+using ListBox = System.Windows.Forms.ListBox;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using static HelpersOwn.ExporterHelpers;
+using static HelpersOwn.FileRelatedHelpers;
+using static HelpersOwn.ConstantsFileSystem;
+
+namespace RevitToDWG
+{
+    public partial class ExpConfig : Form
+    {
+        enum tabs
+        {
+            UNDEFINED = -1,
+            GENERAL = 0,
+            LAYER_ASSIGNMENT = 1,
+            SYMBOLS = 2,
+            MATERIAL = 3,
+            ANNOTATIONS = 4,
+            DOORS = 5
+        }
+
+        /// <summary>
+        /// Adds each distinct material class once, keyed and valued by the class itself; the
+        /// caller's existing keys are kept and not overwritten.
+        /// </summary>
+        private void getMaterials(ref Dictionary<string, string> result)
+        {
+            IEnumerable<Material> matIterator = new FilteredElementCollector(ReviToDWG_App.gCommandData.Application.ActiveUIDocument.Document)
+                    .OfClass(typeof(Material))
+                    .Cast<Material>();
+
+            String check;
+
+            foreach (Material e in matIterator)
+            {
+                check = e.MaterialClass;
+
+                // Several materials often share a class, and Dictionary.Add would throw on a
+                // repeated key.
+                if (!result.ContainsKey(check))
+                    result.Add(check, check);
+            }
+        }
+
+        private void ChangeEnableModeButApply()
+        {
+            // Apply stays enabled while any of the three change flags is set.
+            this.butApply.Enabled = (bOverridesChanged || bMatAssignmentsChanged) || bMatSettingsChanged;
+        }
+
+
+        private void saveWallOverrids()
+        {
+
+        }
+
+        private void saveMatAssignments()
+        {
+
+        }
+
+        private void checkMod_tabLayerWalls()
+        {
+            // Grid and control events fire while the tab is being filled, so they must not count
+            // as user changes.
+            if (bInInit)
+                return;
+
+            bChangesMade = (bOverridesChanged || bMatAssignmentsChanged) || bMatSettingsChanged;
+        }
+
+        private bool check_tabLayerWalls()
+        {
+            bool ret = true;
+
+            return ret;
+        }
+        /// <summary>
+        /// Writes only the parts flagged as changed: the wall layer mode to the settings file,
+        /// material assignments to Material_Assignments.csv, and wall overrides to
+        /// Wall_Assignments.csv in the current config directory.
+        /// </summary>
+        private void update_tabLayerWalls()
+        {
+            DataRow myRow;
+
+            // The file name is appended directly, so this path is expected to end with a
+            // separator.
+            String curDir = ReviToDWG_App.configManager.getCurConfigDir();
+
+            if (bMatSettingsChanged)
+            {
+                curSetting.setbDoWallLayers(radioWallLayers.Checked);
+                ReviToDWG_App.configManager.UpdateSettingsToFile();
+            }
+            if (bMatAssignmentsChanged)
+            {
+
+                String csvMatt = curDir + "Material_Assignments.csv";
+
+                List<String> strColInfo = new List<String>() { "MatClass", "Code" };
+
+                Utils.saveAssignments(strColInfo, ref dgMat, csvMatt, ref unsusedParameterAttAssignments);
+            }
+            if (bOverridesChanged)
+            {
+                String fileName = curDir + "Wall_Assignments.csv";
+
+                int index2 = -1;
+
+                String familyName, category;
+
+                // Merges grid rows into dtWallAssignments by Type: a matching row gets its
+                // MatClass updated, otherwise a new row is added. Rows in the table with no grid
+                // row are kept.
+                foreach (DataGridViewRow row in dgvWalls.Rows)
+                {
+                    // Reset per grid row so a match from the previous row is not reused.
+                    index2 = -1;
+                    // Cell values are dereferenced directly, so an empty cell throws here.
+                    familyName = row.Cells[0].Value.ToString();
+                    category = row.Cells[1].Value.ToString();
+
+
+                    for (int i = 0; i < dtWallAssignments.Rows.Count; ++i)
+                    {
+                        myRow = dtWallAssignments.Rows[i];
+                        // Ordinal, case-sensitive match; the first matching row wins if the table
+                        // holds duplicates.
+                        if (myRow["Type"].ToString().CompareTo(familyName) == 0)
+                        {
+                            index2 = i;
+                            break;
+                        }
+                    }
+
+                    if (index2 != -1)
+                    {
+                        dtWallAssignments.Rows[index2]["MatClass"] = category;
+                    }
+                    else
+                    {
+                        DataRow newRow = dtWallAssignments.NewRow();
+                        newRow["Type"] = familyName;
+                        newRow["MatClass"] = category;
+
+                        dtWallAssignments.Rows.Add(newRow);
+                    }
+                }
+
+                // The whole table is written, including entries not shown in the grid.
+                Utils.CreateCSV_FromTable(dtWallAssignments, fileName);
+            }
+        }
+
+        private void dgMat_RowsAdded(object sender, DataGridViewRowsAddedEventArgs e)
+        {
+            // Rows added while the grid is being populated are not edits.
+            if (bInInit)
+                return;
+
+            bMatAssignmentsChanged = true;
+            ChangeEnableModeButApply();
+        }
+
+        private void dgMat_RowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
+        {
+            if (bInInit)
+                return;
+
+            bMatAssignmentsChanged = true;
+            ChangeEnableModeButApply();
+        }
+
+
+    }
+}
