@@ -22,33 +22,16 @@ namespace RevitToDWG
         const bool WRITABLE = false;
 
         #region interfaceItems
-        private TabControl propSheet;
-        private TabPage tabLayerGeneral;
         public bool bConfigPathChanged;
         private string errMsgSheet;
-        private TabPage tabAnnotationFamilies;
-        private TabPage tabDoorsWindows;
-        private TabPage tabLayerWalls;
-        private TabPage tabLayerSymbols;
-        private TabPage tabGeneralOptions;
 
         private int iCurConfig;
-        private TextBox textCurrConfig;
-        private Label label13;
-        private Button butOK;
-        private Button butCancel;
         private Autodesk.Revit.UI.UIDocument doc;
         private Autodesk.Revit.DB.Document dbDoc;
-        private DataGridView dgParAssignments;
         private DataTable dtSymbolLayers, dtAnnoAssignments, dtCurAssignments;
         private DataTable dtParAssignments;
         private DataTable dtDoorWinSettings, dtDoorPars, dtWinPars;
         private string fnDoorWinSettings, fnDoorPars , fnWinPars ;
-        private Label label8;
-        private DataGridView dgAnnotationFamilies;
-        private Label label7;
-        private Button butApply;
-        private RichTextBox textStatus;
         private List<String> symbolFamiliesFound;
         private List<string> layerStdList;
         private List<string> listSpecalCatagories;
@@ -64,145 +47,8 @@ namespace RevitToDWG
         private bool bAutoModeChanged;
         private bool bBlocksMissingInTemplate;
         private bool bAnnoFlagsChanged;
-        private Label label10;
-        private Label label14;
-        private DataGridView dgMat;
-        private DataGridView dgvWalls;
-        private RadioButton radioWallLayers;
-        private RadioButton radioWallMat;
-        private GroupBox groupBox3;
-        private Label labelSubPoly;
-        private Label labelSpacePoly;
-        private TextBox textLayerSub;
-        private TextBox textLayerSpacePoly;
-        private CheckBox checkExportSpaces;
-        private GroupBox groupBox2;
-        private Button butSelTemplate;
-        private RichTextBox richTextTemplateDwg;
-        private CheckBox checkTemplate;
-        private GroupBox groupBox5;
-        private Label label20;
-        private ComboBox comboExportSettings;
-        private Label labelColIndexSubPoly;
-        private Label labelColIndexPoly;
-        private TextBox textColSubPoly;
-        private TextBox textColSpacePoly;
-        private Button butEndEdit;
-        private CheckBox checkAllAuto;
-        private GroupBox groupBox4;
-        private Button butCreateLayerStd;
-        private ComboBox comboLayerStandards;
-        private Button butEditLayerStd;
-        private Button butExpand;
-        private Button butAssingSub;
-        private Label label2;
-        private TreeView treeLayer;
-        private TableLayoutPanel tableLayersProjection;
-        private TreeView treeSymbols;
-        private TableLayoutPanel tableLayoutPanelSymbols;
-        private Label label3;
-        private ComboBox comboSymbBlocksList;
-        private GroupBox groupSymbolsBlockRename;
-        private TextBox textSymbBlockName;
-        private RadioButton radioSymbNameFix;
-        private RadioButton radioSymbAutoName;
-        private Label label1;
-        private GroupBox groupSymbolsBlockGeneral;
-        private RadioButton radioSymbUseTemplate;
-        private RadioButton radioSymbRename;
-        private RadioButton radioSymbDontRename;
-        private Button butDelSymbAssignment;
-        private Button butAddSymbAssignment;
-        private PictureBox pictureBox1;
-        private ComboBox comboWinU;
-        private ComboBox comboDoorU;
-        private ComboBox comboWinO;
-        private ComboBox comboDoorO;
-        private Label labelF1;
-        private Label labelT1;
-        private ComboBox comboWinR;
-        private ComboBox comboDoorR;
-        private ComboBox comboWinL;
-        private ComboBox comboDoorL;
-        private RadioButton radioFenster;
-        private RadioButton radioDoor;
-        private DataGridView dgDoorWin;
-        private RadioButton radioUnit_CM;
-        private RadioButton radioUnit_M;
-        private Label label11;
-        private Label label5;
-        private RadioButton radioFam;
-        private RadioButton radioAnno;
-        private Panel panel3;
-        private Label label6;
-        private ComboBox comboCatAssigned;
-        private Button butDeleteLayerStd;
-        private Button butNewLayerStd;
-        private Label label9;
-        private Label label15;
-        private TextBox textLayer;
-        private CheckBox checkPoly;
-        private CheckBox checkWalls;
-        private CheckBox checkDoorWin;
-        private CheckBox checkSubst;
-        private CheckBox checkAnno;
-        private GroupBox groupBox7;
-        private Label label17;
-        private ComboBox comboUnit;
-        private CheckBox checkExplode;
-        private Label label19;
-        private ComboBox comboPrecision;
-        private Label label18;
-        private Label label16;
-        private ComboBox comboAnnoFam;
-        private GroupBox groupBox8;
-        private GroupBox groupBox6;
-        private GroupBox groupBox1;
-        private Label label4;
-        private CheckBox checkXrefs;
-        private GroupBox groupBox9;
-        private RichTextBox textConfigDataLocation;
-        private RadioButton radioSpecificConfigLocation;
-        private RadioButton radioStdConfigLocation;
-        private Button butExportConfig;
-        private Button butSelectConfig;
-        private Label label12;
 
-        private Label labelExportSettings;
-        private RichTextBox richTextExportConfigName;
-        private Button butLstdRename;
-        private TextBox textLayerStandardName;
-        private GroupBox groupBox10;
-        private Label labelLayout;
-        private ComboBox comboLayouts;
-        private GroupBox groupBox12;
-        private Label label21;
-        private ComboBox comboUnassignedAttsDefault;
-        private CheckBox checkAttPosDefault;
-        private CheckBox checkRevitGraphicsDafeult;
-        private GroupBox groupBoxAnnoSettings;
-        private Label label22;
-        private ComboBox comboUnassignedAtts;
-        private CheckBox checkAttPos;
-        private CheckBox checkRevitGraphics;
-        private GroupBox groupBox11;
         #endregion
-
-        /// <summary>
-        /// UNDEFINED (0) means no tab has been active yet, which is how the constructor starts
-        /// iLastActiveTab. The other values number the six tab pages plus the parameter page.
-        /// </summary>
-        private enum tabs
-        {
-            UNDEFINED = 0,
-            LAYER_ASSIGNMENT = 1,
-            WALL_ASSIGNMENT = 2,
-            SYMBOL = 3,
-            ANNO = 4,
-            PARAMETER = 5,
-            DOORWIN = 6,
-            SETTINGS = 7
-        }
 
         private System.Resources.ResourceManager rm;
         private System.Globalization.CultureInfo curCulture;

@@ -190,6 +190,70 @@ namespace RevitToDWG
         }
     }
 
+    /// <summary>
+    /// The add-in's application class: Revit calls OnStartup when it loads the add-in and
+    /// OnShutdown when it closes. Its statics hold what the commands and dialogs share.
+    /// </summary>
+    public class ReviToDWG_App : IExternalApplication
+    {
+        public static ResourceManager rm;
+        public static CultureInfo curCulture;
+        public static string RevitLanguage = "";
+        public static Registry registry;
+        public static ConfigManager configManager;
+        public static Validator validator;
+        public static ExternalCommandData gCommandData;
+        public static ExportDlg ExportDlg;
+        /// <summary>
+        /// Target paths of the drawings written by the current export run.
+        /// </summary>
+        public static List<string> dwgsExported = new List<string>();
+        private static string baseDir = "";
+        private static MyHost host;
+
+        public static CultureInfo GetCulture()
+        {
+            return curCulture;
+        }
+
+        /// <summary>
+        /// The data folder, without a trailing backslash.
+        /// </summary>
+        public static string getBaseDir()
+        {
+            return baseDir;
+        }
+
+        public static void setBaseDir(string dir)
+        {
+            baseDir = dir.TrimEnd('\\');
+        }
+
+        /// <summary>
+        /// Sets up strings, host language, registry, configurations and the drawing host, seeds
+        /// the data folder on the first run and reads the configurations.
+        /// </summary>
+        public Result OnStartup(UIControlledApplication application)
+        {
+            rm = new ResourceManager("RevitToDWG.WinFormStrings", Assembly.GetExecutingAssembly());
+            curCulture = System.Threading.Thread.CurrentThread.CurrentUICulture;
+            RevitLanguage = application.ControlledApplication.Language.ToString();
+            registry = new Registry();
+            configManager = new ConfigManager();
+            validator = new Validator();
+            host = new MyHost();
+            if (!registry.getConfiguration() || !configManager.checkOrCreatéConfigDir())
+                return Result.Failed;
+            configManager.readConfigSettings();
+            return Result.Succeeded;
+        }
+
+        public Result OnShutdown(UIControlledApplication application)
+        {
+            return Result.Succeeded;
+        }
+    }
+
     #region MangageConfigs - save user settings on drawings and/or machine
 
     [Transaction(TransactionMode.Manual)]
