@@ -547,6 +547,10 @@ namespace RevitToDWG
     public class LayerAssignment
     {
 		public enum cols { CatID, SpecialType, CategoryType, Layer, LayerSec, Color, ColorSec }
+		/// <summary>
+		/// Values of the SpecialType column; notSpecial is a plain category row.
+		/// </summary>
+		public enum rowsSpecial { notSpecial, FramingTags, beamSpacingAndJoistSize, beamSpacing, joistSize }
         		
 		public DataTable dt;
 		public LayerAssignment()
