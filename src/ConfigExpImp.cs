@@ -151,7 +151,8 @@ namespace RevitToDWG
             // exist only in the old copy do not survive the export.
             if (listExpCfgs.Contains(cfgname))
             {
-                dlgres = Utils.MsgYesNoForm1("OVERWRITE_CONF_IMP", cfgname, false);
+                // Asks with the export text (it asked with OVERWRITE_CONF_IMP before).
+                dlgres = Utils.MsgYesNoForm1("OVERWRITE_CONF_EXP", cfgname, false);
                 if (dlgres != DialogResult.Yes) return;
                 // if not successful, abort
                 if (!Utils.removeDirectory(path))

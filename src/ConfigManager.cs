@@ -72,9 +72,8 @@ namespace RevitToDWG
                 string dn = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 // Cuts the file name off the assembly path. The cache folder is expected next to
                 // the add-in assembly.
-                int p = dn.LastIndexOf('\\');
-                dn = dn.Substring(0, p);
-                string cacheDir = dn + @"\UserDataCache\RevitToDWG";
+                dn = Path.GetDirectoryName(dn);
+                string cacheDir = Path.Combine(dn, "UserDataCache", "RevitToDWG");
                 string baseDir = ReviToDWG_App.getBaseDir();
                 // The whole cache tree is copied into the base directory, not only into the
                 // Configurations folder, so the LayerStandards folder is set up as well.
@@ -606,8 +605,9 @@ namespace RevitToDWG
                 // The configuration table is written only after the layer file was written
                 // successfully. The in-memory entry exists even when false is returned.
                 if (curSetting.writeLayerAssignmentFile()) {
-                    UpdateSettingsToFile();
-                    return true;
+                    // The whole table is written, also when no configuration is current
+                    // (UpdateSettingsToFile wrote it only then, and the new row was lost).
+                    return Utils.CreateCSV_FromTable(configsTable, getConfigDir() + CSV);
                     }
                 return false;
                 }
@@ -620,16 +620,19 @@ namespace RevitToDWG
                 foreach(string file in files) {
                     if (!file.EndsWith("csv"))
                         continue;
-                    int pos = file.LastIndexOf('\\');
-                    string newF = path + file.Substring(pos);
-                    // File.Copy without overwrite throws if the file already exists, for example
-                    // when the user chose to keep using an existing folder.
-                    System.IO.File.Copy(file, newF);
+                    // The file name is taken with Path.GetFileName (LastIndexOf('\\') missed it on
+                    // enumerated paths that use '/').
+                    string newF = path + @"\" + Path.GetFileName(file);
+                    // Overwrites: the user chose to keep using an existing folder (e.g. one left by
+                    // a configuration lost before), where File.Copy without overwrite threw.
+                    System.IO.File.Copy(file, newF, true);
                 }
                 // The template's settings are taken from its dictionary entry, so the template
                 // name must be a loaded configuration.
                 ReviToDWG_App.configManager.Add(newConfigName, template);
-                return true;
+                // The new row is written to the table file (this branch never wrote it, and the
+                // copy was lost on the next start).
+                return Utils.CreateCSV_FromTable(configsTable, getConfigDir() + CSV);
             }
         }
         #endregion home_Tap_Form
@@ -648,8 +651,9 @@ namespace RevitToDWG
             // throws.
             IEnumerable<string> lsDirectories = System.IO.Directory.EnumerateDirectories(ReviToDWG_App.getBaseDir() + @"\LayerStandards");
             foreach (string directory in lsDirectories) {
-                int posStart = directory.LastIndexOf(@"\") + 1;
-                string lsName = directory.Substring(posStart, directory.Length - posStart);
+                // The folder name is taken with Path.GetFileName (LastIndexOf(@"\") missed it on
+                // enumerated paths that use '/').
+                string lsName = Path.GetFileName(directory);
                 LayerStandard ls = new LayerStandard();
                 ls.setName(lsName, false);
                 layerStandards.Add(lsName,ls);

@@ -99,6 +99,7 @@ namespace RevitToDWG
         {
             String settingSelected = "";
             String configSelected = "";
+            bool bCreated;
             if (radioFrmExportSetting.Checked)
             {
                 // The export setting option can still be checked when the list is empty, so this
@@ -111,25 +112,31 @@ namespace RevitToDWG
                 settingSelected = comboRevitSettings.Text;
                 // createNewConfig takes a name, a Revit setting and a source config; the source
                 // that is not used is passed as null.
-                ReviToDWG_App.configManager.createNewConfig(textBoxNewConfig.Text, settingSelected, null);
+                bCreated = ReviToDWG_App.configManager.createNewConfig(textBoxNewConfig.Text, settingSelected, null);
             }
             else if (radioFromCurrent.Checked)
             {               
                 configSelected = comboConfigTemplates.Text;                
-                ReviToDWG_App.configManager.createNewConfig(textBoxNewConfig.Text, null, configSelected);
+                bCreated = ReviToDWG_App.configManager.createNewConfig(textBoxNewConfig.Text, null, configSelected);
             }
             else
             {
-                ReviToDWG_App.configManager.createNewConfig(textBoxNewConfig.Text, null, null);
+                bCreated = ReviToDWG_App.configManager.createNewConfig(textBoxNewConfig.Text, null, null);
             }
+            // A name that was refused (empty or duplicate) or a creation that failed is neither
+            // made current nor added; the dialog stays open for another name (the result was
+            // ignored before).
+            if (!bCreated)
+                return;
 
             // The config must exist before it can be made current.
             if (checkBoxActivate.Checked)
                 ReviToDWG_App.configManager.setCurrentConfigName(textBoxNewConfig.Text);
 
             // The dialog closes without setting DialogResult, so callers cannot rely on OK to
-            // detect success.
-            parent.addConfig(textBoxNewConfig.Text,true);
+            // detect success. The export dialog selects the new configuration only when it was
+            // activated.
+            parent.addConfig(textBoxNewConfig.Text, checkBoxActivate.Checked);
             this.Close();
         }
 

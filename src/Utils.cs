@@ -75,7 +75,7 @@ namespace RevitToDWG
         public static bool checkRTD_Path(string newPath, bool bDoCheckForWritePermission, ref bool bHasWritePermission)
         {
             string appDataDir;
-            int posLastBackslash = newPath.LastIndexOf("\\");
+            int posLastBackslash = newPath.LastIndexOfAny(new char[] { '\\', '/' });
             if (posLastBackslash == -1)
             {
                 MsgForm("ROOT_NAME_INVALID");
@@ -100,8 +100,8 @@ namespace RevitToDWG
                 for (int i = 0; i < files1.Count(); i++)
                 {
                     // Exact ordinal match on the full path. It depends on GetDirectories returning
-                    // entries built as newPath + "\" + name, with the same casing as the list.
-                    dirExists = (files1[i].CompareTo(newPath + "\\" + dir) == 0);
+                    // entries built as newPath + separator + name, with the same casing as the list.
+                    dirExists = (files1[i].CompareTo(newPath + Path.DirectorySeparatorChar + dir) == 0);
                     if (dirExists) { break; }
                 }
                 if (!dirExists) missingDirs += dir + ", ";
@@ -123,6 +123,10 @@ namespace RevitToDWG
             catch (UnauthorizedAccessException)
             {
                 bHasAccess = false;
+            }
+            catch (PlatformNotSupportedException)
+            {
+                // No access control lists on this platform: nothing to read.
             }
             bHasWritePermission = bHasAccess;
             if (!bHasAccess)
