@@ -55,6 +55,7 @@ namespace RevitToDWG
          this.dataGridView.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.Fill;
          this.dataGridView.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
          this.dataGridView.Name = "dataGridView";
+         this.dataGridView.EditingControlShowing += new System.Windows.Forms.DataGridViewEditingControlShowingEventHandler( this.dataGridView_EditingControlShowing );
          // 
          // ContextListValuesDlg
          // 
@@ -64,7 +65,9 @@ namespace RevitToDWG
          this.Controls.Add( this.butSave );
          this.Controls.Add( this.butCancel );
          this.Controls.Add( this.dataGridView );
+         this.KeyPreview = true;
          this.Name = "ContextListValuesDlg";
+         this.KeyPress += new System.Windows.Forms.KeyPressEventHandler( this.ContextListValuesDlg_KeyPress );
          this.Load += new System.EventHandler( this.ContextListValuesDlg_Load );
          ( (System.ComponentModel.ISupportInitialize)( this.dataGridView ) ).EndInit();
          this.ResumeLayout( false );

@@ -115,7 +115,7 @@ namespace RevitToDWG
                     }
                     catch
                     {
-                        Utils.MsgForm(ReviToDWG_App.rm.GetString("DIR_CREATE_PROBLEM", ReviToDWG_App.curCulture));
+                        Utils.MsgFormatString("DIR_CREATE_PROBLEM", this.dir);
                         return;
                     }
                 }

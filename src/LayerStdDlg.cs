@@ -75,8 +75,8 @@ namespace RevitToDWG
                     // translation.
                     textBoxLayerStd.Text += " (" + rm.GetString("COPY", curCulture) + ")";
                 }
-                if (layerStandard != null)
-                    layerStandard.setName(textBoxLayerStd.Text, false);
+                // The standard keeps its name and folder until Save, so a copy's structural
+                // values are read from the original's folder.
                 // Kept so Save can ask for confirmation if the user leaves the proposed copy name
                 // unchanged.
                 copyDefaultName = textBoxLayerStd.Text;
@@ -616,10 +616,7 @@ namespace RevitToDWG
                         = layerType.Equals(LayerStandard.values.FixedList)
                         ? ((ComboBoxItem)comboBoxNonStructuralValue.SelectedItem).getVal()
                         : textBoxNonStructural.Text;
-                    // This is written as soon as the structural row is reached. It runs before
-                    // that row's format checks and before any later rows are read, and a later
-                    // return does not undo it.
-                    layerStandard.saveStructuralData(ref structDataTable);
+                    // It is written after setName below, once the standard has its folder.
                 }
                 var allCols = Enum.GetValues(typeof(dlgcols)).Cast<dlgcols>();
                 string component = "";
@@ -713,7 +710,7 @@ namespace RevitToDWG
                 // Count is 5 and only rows 0 to 2 are checked.
                 if (!fixedLen && missingDelimiter && i < dgv.Rows.Count - 2)
                 {
-                    Utils.MsgFormatString("DELIMITER_MISSING", component);
+                    Utils.MsgFormat2String("DELIMITER_MISSING", component, "");
                     return;
                 }
                 if (missingContext)
@@ -742,14 +739,16 @@ namespace RevitToDWG
             layerStandard.setName(textBoxLayerStd.Text, true);
             layerStandard.setDataTable(datatable);
             layerStandard.save();
+            if (comboBoxStructural.Text.CompareTo(none) != 0 && structDataTable != null)
+                layerStandard.saveStructuralData(ref structDataTable);
             DialogResult = System.Windows.Forms.DialogResult.OK;
             Close();
         }
 
         private void butCancel_Click(object sender, EventArgs e)
         {
-            // The constructor may have renamed the standard to the copy name. Cancelling restores
-            // the original name so no rename survives.
+            // Only Save renames the standard; should the name differ, Cancel restores the
+            // original name so no rename survives.
             if (layerStandard.getName().CompareTo(originalStandardName) != 0)
                 layerStandard.setName(originalStandardName, false);
             DialogResult = System.Windows.Forms.DialogResult.Cancel;
@@ -935,7 +934,7 @@ namespace RevitToDWG
                 }
                 else
                 {
-                    RevitMappingsDlg rmd = new RevitMappingsDlg(compName, values, ctype);
+                    RevitMappingsDlg rmd = new RevitMappingsDlg(compName, values, ctype, layerStandard);
                     rmd.FormClosed += new FormClosedEventHandler(revitMappingsDlg_FormClosed);
                     // The dialog is modeless, so this method returns at once and any result is
                     // handled in the FormClosed handler.

@@ -21,17 +21,20 @@ namespace RevitToDWG
         // table of mappings for the component
         private DataTable mappingTable;
         private LayerStandard.context context;
+        private LayerStandard layerStandard;
 
         private Dictionary<string, string> mappingsDict;
         private Dictionary<string, int> layerStdMappingCountDict;
 
         /// <summary>
-        /// The dialog edits the mappings of one component of the current layer standard;
-        /// componentValuesTable holds the values that items can be assigned to.
+        /// The dialog edits the mappings of one component of the given layer standard (the one
+        /// open in the editor); componentValuesTable holds the values that items can be assigned to.
         /// </summary>
-        public RevitMappingsDlg(string component, DataTable componentValuesTable, LayerStandard.context context)
+        public RevitMappingsDlg(string component, DataTable componentValuesTable, LayerStandard.context context, LayerStandard layerStandard)
         {
             InitializeComponent();
+
+            this.layerStandard = layerStandard;
 
             this.component = component;
             this.componentValuesTable = componentValuesTable; 
@@ -99,7 +102,7 @@ namespace RevitToDWG
         {
             string layerStd = null;
             // fill in dictionary with pre-existing mappings, if any.
-            mappingTable = ReviToDWG_App.configManager.getCurrentLayerStandard().getMappingTable(this.component);
+            mappingTable = layerStandard.getMappingTable(this.component);
             if (mappingTable != null)
             {
                 string col_1 = Enum.GetName(typeof(LayerStandard.mappintablecolumns), LayerStandard.mappintablecolumns.Layerstandard);
@@ -177,6 +180,8 @@ namespace RevitToDWG
         /// </summary>
         private void dgvLayerStd_SelectionChanged(object sender, EventArgs e)
         {
+            // Mono raises this while the form is created, before a current row exists.
+            if (dgvLayerStd.CurrentRow == null) return;
             dgvRevitElements.Enabled = true;
             dgvRevitElements.ClearSelection();
             string layerStd = dgvLayerStd.CurrentRow.Cells[0].Value.ToString();
@@ -386,7 +391,7 @@ namespace RevitToDWG
                 mappingTable.Rows.Add(dr);
             }
 
-            ReviToDWG_App.configManager.getCurrentLayerStandard().setMappingTable(this.component,  this.mappingTable);
+            layerStandard.setMappingTable(this.component,  this.mappingTable);
             this.DialogResult = DialogResult.OK;
             this.Close();
         }
