@@ -223,8 +223,9 @@ namespace RevitToDWG
             // copy layer standard
             int lindex = listCurCfgs.IndexOf(cfgname);
             string lstdName = listCurLstds[lindex];
-            // if there's one there already first ASK whether it's OK to overwrite it
-            if (listExpLstds.Contains(lstdName))
+            // if there's one there already first ASK whether it's OK to overwrite it (the list
+            // already holds the name added above, so the folder tells)
+            if (System.IO.Directory.Exists(expPath + @"\LayerStandards\" + lstdName))
             {
                 dlgres = Utils.MsgYesNoForm1("OVERWRITE_LST_EXP", cfgname, false);
                 if (dlgres != DialogResult.Yes) return;
@@ -351,7 +352,8 @@ namespace RevitToDWG
                 // and copy the layer standard, if there's one there already first ASK whether it's OK to overwrite it
                 int lindex = listExpCfgs.IndexOf(cfgname);
                 string lstdName = listExpLstds[lindex];
-                if (listCurLstds.Contains(lstdName))
+                // (the list already holds the name added above, so the folder tells)
+                if (System.IO.Directory.Exists(curAppdataPath + @"\LayerStandards\" + lstdName))
                 {
                     dlgres = Utils.MsgYesNoForm1("OVERWRITE_LST_IMP", cfgname, false);
                     if (dlgres != DialogResult.Yes) return;
@@ -537,10 +539,7 @@ namespace RevitToDWG
                         this.listExpLstds.RemoveAt(ind);
                         this.refreshListBoxes(false, true);
                     }
-                    // Set before ClearSelected so the event raised for listBox2 is absorbed and
-                    // lastSelectedConfig is cleared. Resetting bFirst lets the next click choose a
-                    // side afresh.
-                    bDirectionChanged = true;
+                    // Resetting bFirst lets the next click choose a side afresh.
                     this.listBox2.ClearSelected();
                     bFirst = true;
                 }

@@ -35,15 +35,16 @@ namespace RevitToDWG.Tests
 
         /// <summary>
         /// Points the registry at a new empty data folder and export folder, so the next start
-        /// seeds the data folder as a first run does. Returns the data folder.
+        /// seeds the data folder as a first run does, with current as the current configuration.
+        /// Returns the data folder.
         /// </summary>
-        public static string FreshDataDir(out string exportDir)
+        public static string FreshDataDir(out string exportDir, string current = "AIA")
         {
             string baseDir = NewDir();
             exportDir = NewDir();
             Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(RegKey);
             key.SetValue("BaseDir", baseDir);
-            key.SetValue("CurrConfiguration", "AIA");
+            key.SetValue("CurrConfiguration", current);
             key.SetValue("CurExportDir", exportDir);
             key.Close();
             return baseDir;
@@ -112,6 +113,38 @@ namespace RevitToDWG.Tests
                 throw new TimeoutException("UI run did not end; messages: " + string.Join(" | ", Messages));
             }
             if (error != null) throw new Exception("UI run failed: " + error.Message, error);
+        }
+
+        /// <summary>
+        /// An act for Drive that runs the steps in order, one per tick, each on the newest form;
+        /// a form still shown after the last step fails the run.
+        /// </summary>
+        public static Action<Form> Steps(params Action<Form>[] steps)
+        {
+            int i = 0;
+            return f =>
+            {
+                if (i == steps.Length) throw new Exception("form " + f.GetType().Name + " still open after the last step");
+                steps[i++](f);
+            };
+        }
+
+        /// <summary>
+        /// Clicks a button of a form once the current tick is over, so the dialogs and message
+        /// boxes it opens are driven as well.
+        /// </summary>
+        public static void Click(Form f, string button)
+        {
+            Button b = Get<Button>(f, button);
+            f.BeginInvoke((Action)b.PerformClick);
+        }
+
+        /// <summary>
+        /// The add-in's text for a string key, formatted with args.
+        /// </summary>
+        public static string Text(string key, params object[] args)
+        {
+            return string.Format(ReviToDWG_App.rm.GetString(key, ReviToDWG_App.curCulture), args);
         }
 
         public static IEnumerable<T> FormsOf<T>() where T : Form

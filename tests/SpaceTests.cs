@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Revit.UI;
+using Xunit;
+
+namespace RevitToDWG.Tests
+{
+    public class SpaceTests
+    {
+        /// <summary>
+        /// Runs CreateSpaces on a view, clicks the dialog's action and then closes the dialog.
+        /// </summary>
+        private static void CreateSpaces(string view)
+        {
+            string message = null;
+            Result result = Result.Failed;
+            TestHost.Drive(() => result = TestHost.RunCommand("CreateSpaces", view, out message),
+                TestHost.Steps(f => TestHost.Click(f, "butCreate"), f => f.Close()));
+            Assert.Equal(Result.Succeeded, result);
+        }
+
+        /// <summary>
+        /// J6: the two rooms of Level 1 (one with a hole) give two closed polylines on the space
+        /// layer with its colour and one on the subtraction layer, in "Level 1.dwg".
+        /// </summary>
+        [Fact]
+        public void RoomsBecomeClosedPolylinesOnTheSpaceLayers()
+        {
+            string export;
+            TestHost.FreshDataDir(out export);
+            CreateSpaces("Level 1");
+
+            ConfigSettings cs = ReviToDWG_App.configManager.GetCurSetting();
+            string space = cs.getLayerSpace() + " " + cs.getColLayerSpace() + " True";
+            List<string> expected = new List<string> { space, space, cs.getLayerSubtraction() + " " + cs.getColLayerSub() + " True" };
+            List<string> found = new List<string>();
+            using (Database db = new Database(false, true))
+            {
+                db.ReadDwgFile(Path.Combine(export, "Level 1.dwg"), FileShare.Read, true, "");
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                    foreach (ObjectId id in (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead))
+                    {
+                        Polyline pl = (Polyline)tr.GetObject(id, OpenMode.ForRead);
+                        LayerTableRecord layer = (LayerTableRecord)tr.GetObject(pl.LayerId, OpenMode.ForRead);
+                        found.Add(pl.Layer + " " + layer.Color.EntityColor.ColorIndex + " " + pl.Closed);
+                    }
+                }
+            }
+            expected.Sort(StringComparer.Ordinal);
+            found.Sort(StringComparer.Ordinal);
+            Assert.Equal(expected, found);
+            Assert.Equal(TestHost.Text("MSG_SPACES_CREATED", 3), TestHost.Messages[0]);
+        }
+
+        /// <summary>
+        /// A floor plan without rooms gives NO_SPACES_FOUND and writes no drawing.
+        /// </summary>
+        [Fact]
+        public void FloorPlanWithoutRoomsWritesNothing()
+        {
+            string export;
+            TestHost.FreshDataDir(out export);
+            CreateSpaces("Level 2");
+
+            Assert.Equal(new[] { TestHost.Text("NO_SPACES_FOUND") }, TestHost.Messages);
+            Assert.Empty(Directory.GetFiles(export));
+        }
+    }
+}
