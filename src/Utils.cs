@@ -1411,10 +1411,11 @@ namespace RevitToDWG
                                 end = layerName.IndexOf(delimiter, fixedValCount + 1);
                                 if (end != -1)
                                 {
-                                    // An omittable fixed component is present only when exactly
-                                    // length characters lie between the delimiter or '?' and the
-                                    // next one. If it is absent, nothing is added and the position
-                                    // does not move.
+                                    // An omittable fixed component is written as its delimiter
+                                    // (at the position) and its value; it is present only when
+                                    // exactly length characters lie between that delimiter and the
+                                    // next one, a '?' or the end. If it is absent, an empty text is
+                                    // added and the position does not move.
                                     bIsOmitable = (end - fixedValCount - 1 == length);
                                 }
                                 else
@@ -1424,11 +1425,11 @@ namespace RevitToDWG
                                     {
                                         bIsOmitable = (end - fixedValCount - 1 == length);
                                     }
-                                    else bIsOmitable = (layerName.Length - fixedValCount == length);
+                                    else bIsOmitable = (layerName.Length - fixedValCount - 1 == length);
                                 }
                                 if (bIsOmitable)
                                 {
-                                    component = layerName.Substring(fixedValCount, length);
+                                    component = layerName.Substring(fixedValCount + 1, length);
                                     if (layerName.Length > fixedValCount + length + 1)
                                     {
                                         fixedValCount = fixedValCount + length + 1;
