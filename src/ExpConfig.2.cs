@@ -134,7 +134,9 @@ namespace RevitToDWG
                 // 0, ahead of the generated columns.
                 int colCountPre = dgAnnotationFamilies.Columns.Count;
 
-                // add the data set
+                // add the data set; the grid gets its handle first, because Mono rebuilds the
+                // columns of a grid bound before it has one when it is shown (no effect on Windows)
+                IntPtr dgHandle = dgAnnotationFamilies.Handle;
                 dgAnnotationFamilies.DataSource = dtAnnoAssignments;
                 int colCountPost = dgAnnotationFamilies.Columns.Count;
 
@@ -187,7 +189,9 @@ namespace RevitToDWG
 
                 }
 
-                // now they will be deleted
+                // now they will be deleted, from the highest index down: Delete() removes a row
+                // read from the file at once, which shifts the rows after it
+                InvalidAssignments.Reverse();
                 foreach (int i in InvalidAssignments)
                 {
                     dtCurAssignments.Rows[i].Delete();
@@ -931,15 +935,15 @@ namespace RevitToDWG
                     checkAttPos.Checked,
                     comboUnassignedAtts.SelectedIndex);
 
-                // While the settings group is enabled, this comparison replaces any earlier value
-                // of bDtAnnoAssignmentsMod.
+                // A changed flag adds to bDtAnnoAssignmentsMod; earlier grid edits stay recorded.
                 bAnnoFlagsChanged = (flag != iAnnoSettingsFlagPrev);
-                bDtAnnoAssignmentsMod = bAnnoFlagsChanged;
+                bDtAnnoAssignmentsMod |= bAnnoFlagsChanged;
 
                 DataGridViewSelectedRowCollection selectedRows = dgAnnotationFamilies.SelectedRows;
                 // The flag is written into the grid only when exactly one row is selected. With
-                // none or several selected it is not stored in any row.
-                if (selectedRows.Count == 1)
+                // none or several selected it is not stored in any row. An unchanged flag is not
+                // written again (Mono reports any write as a changed cell; no effect on Windows).
+                if (selectedRows.Count == 1 && !flag.Equals(selectedRows[0].Cells["AnnoSettingsFlag"].Value))
                 {
                     DataGridViewRow row = selectedRows[0];
                     row.Cells["AnnoSettingsFlag"].Value = flag;

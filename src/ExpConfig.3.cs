@@ -392,6 +392,10 @@ namespace RevitToDWG
                 {
                     bCanColonize = false;
                 }
+                catch (PlatformNotSupportedException)
+                {
+                    // No access control lists on this platform (Mono): nothing to read.
+                }
                 if (!bCanColonize)
                 {
                     Utils.MsgFormatString("DIR_NO_WRITE_ACCESS", path);

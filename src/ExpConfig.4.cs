@@ -972,6 +972,7 @@ namespace RevitToDWG
             // 
             resources.ApplyResources(this.textLayer, "textLayer");
             this.textLayer.Name = "textLayer";
+            this.textLayer.TextChanged += new System.EventHandler(this.textLayer_TextChanged);
             // 
             // label15
             // 

@@ -41,6 +41,10 @@ namespace RevitToDWG
     {
       string strStart = "";
 
+      // Focus coming back into the tab already shown (Mono raises Enter again when focus moves
+      // between its controls) must not reload it over pending edits.
+      if( (tabs) propSheet.SelectedIndex == iLastActiveTab ) return;
+
       // Runs before the reload below, so changes pending on the tab being left are handled first
       // and are not overwritten by values read from disk.
       CheckChanges();
@@ -66,8 +70,11 @@ namespace RevitToDWG
       unsusedParameterAttAssignments.Clear();
 
       // While bInInit is true, the change handlers return at once. Filling the controls below
-      // therefore neither marks the tab as modified nor enables Apply.
+      // therefore neither marks the tab as modified nor enables Apply. The grid gets its handle
+      // first: Mono rebuilds a grid's rows when its handle is made on showing, which would count as
+      // removed rows (no effect on Windows).
       bInInit = true;
+      IntPtr dgDoorWinHandle = dgDoorWin.Handle;
 
       // default radio buttons
       radioDoor.Checked = true;
@@ -127,14 +134,10 @@ namespace RevitToDWG
       }
 
       fnDoorPars = dirConfig + "Door_Pars.csv";
-      if( !CreateTableFromCSV( fnDoorPars, out dtDoorPars ) ) {
-        Utils.MsgForm( "NO_DOOR_PARS" );
-      }
+      dtDoorPars = readParameterTable( fnDoorPars, "NO_DOOR_PARS" );
 
       fnWinPars = dirConfig + "Win_Pars.csv";
-      if( !CreateTableFromCSV( fnWinPars, out dtWinPars ) ) {
-        Utils.MsgForm( "NO_WIN_PARS" );
-      }
+      dtWinPars = readParameterTable( fnWinPars, "NO_WIN_PARS" );
 
       // Only a complete set of exactly eight blocks is applied: door O, U, R, L at indexes 0–3,
       // then window O, U, R, L at 4–7. With any other count, blocksArrayDoorWin and the combo
@@ -268,9 +271,11 @@ namespace RevitToDWG
       // Setting one radio button also unchecks its partner, so both handlers fire. The comparison
       // with bCurParDisplayDoorWinIsDoor makes sure only one of them refreshes the grid.
       if( bBox == bCurParDisplayDoorWinIsDoor ) return;
-      bCurParDisplayDoorWinIsDoor = radioDoor.Checked;
 
+      // The flag follows only after refreshParameterDisplay has saved pending edits to the file of
+      // the side the grid was showing.
       refreshParameterDisplay();
+      bCurParDisplayDoorWinIsDoor = radioDoor.Checked;
 
       return;
     } // private void radioDoor_CheckedChanged( object sender, EventArgs e )
@@ -284,9 +289,9 @@ namespace RevitToDWG
       // Same guard for the window button. The flag is read from radioDoor, so both handlers always
       // store the same meaning: true means doors.
       if( bBox == !bCurParDisplayDoorWinIsDoor ) return;
-      bCurParDisplayDoorWinIsDoor = radioDoor.Checked;
 
       refreshParameterDisplay();
+      bCurParDisplayDoorWinIsDoor = radioDoor.Checked;
 
       return;
     } // private void radioFenster_CheckedChanged( object sender, EventArgs e )
@@ -370,7 +375,12 @@ namespace RevitToDWG
             ref dgDoorWin,
             (bCurParDisplayDoorWinIsDoor) ? fnDoorPars : fnWinPars,
             ref unsusedParameterAttAssignments );
+          // The saved side is read again, so that it shows the saved rows when it comes back.
+          if( bCurParDisplayDoorWinIsDoor ) dtDoorPars = readParameterTable( fnDoorPars, "NO_DOOR_PARS" );
+          else dtWinPars = readParameterTable( fnWinPars, "NO_WIN_PARS" );
         }
+        // The grid is rebuilt below, so its edits are no longer pending.
+        bParDoorWinAssignmentsMod = false;
       }
 
       // Attributes are read only from the first block of each side: index 0 for doors, 4 for
@@ -498,6 +508,25 @@ namespace RevitToDWG
 
       return;
     } // private void refreshParameterDisplay()
+
+
+
+    /// <summary>
+    /// Reads a parameter-to-attribute file (msgKey is shown when it can't be read). The files hold
+    /// "T" (type) or "I" (instance) before ":name"; the table gets the localized prefixes that the
+    /// parameter lists show, as the annotation table does.
+    /// </summary>
+    private DataTable readParameterTable( string fileName, string msgKey )
+    {
+      DataTable dt;
+      if( !CreateTableFromCSV( fileName, out dt ) ) Utils.MsgForm( msgKey );
+      foreach( DataRow row in dt.Rows )
+        foreach( string col in new[] { "Parameter", "Parameter2" } ) {
+          string val = row[col].ToString();
+          if( val.Length > 0 ) row[col] = ( val[0] == 'T' ? typeParameterPrefix : instanceParameterPrefix ) + val.Substring( 1 );
+        }
+      return dt;
+    } // private DataTable readParameterTable( string fileName, string msgKey )
 
 
 

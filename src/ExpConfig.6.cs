@@ -20,7 +20,10 @@ namespace RevitToDWG {
             string lytName;
 
             if (checkTemplate.Checked) {
-                AcadUtils.getLayoutsListFromDwg(richTextTemplateDwg.Text, ref layoutsList);
+                // A bare name is a file in Block_DWGS, as for the template's blocks.
+                string templatePath = richTextTemplateDwg.Text;
+                if (!File.Exists(templatePath)) templatePath = ReviToDWG_App.getBaseDir() + "\\Block_DWGS\\" + templatePath;
+                AcadUtils.getLayoutsListFromDwg(templatePath, ref layoutsList);
                 iLayout1 = -1;
                 for (int i = 0; i < layoutsList.Count(); i++) {
                     lytName = layoutsList[i];
@@ -682,8 +685,9 @@ namespace RevitToDWG {
                 DataTable allValsForComp = lstd.getComponentValuesTable(lstdComp.getComponentName());
 
                 // We filter the values for the current component taking into account the selected values in the other context fields
+                // (column 0 of a context table (Context, Value, Desc) holds the context)
                 var filteredValues = from val in allValsForComp.AsEnumerable()
-                                     where val.Field<string>(3).CompareTo(curContextName) == 0
+                                     where val.Field<string>(0).CompareTo(curContextName) == 0
                                      select val;
 
                 if (lstdComp.isOmittable()) {

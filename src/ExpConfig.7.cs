@@ -823,10 +823,9 @@ namespace RevitToDWG
                                 {
                                     if (compIndex == compCnt - 1)
                                     {
-                                        // The last omittable component has no leading-delimiter
-                                        // check. It counts as present only when exactly its length
-                                        // remains in the name.
-                                        bDoNotProceed = (layerName.Length == layerNameRun + comp.getLength());
+                                        // The last omittable component counts as present only when
+                                        // its delimiter and exactly its length remain in the name.
+                                        bDoNotProceed = (layerName.Length == layerNameRun + 1 + comp.getLength());
                                     }
                                     else
                                     {
@@ -855,7 +854,7 @@ namespace RevitToDWG
                                     {
                                         if (compIndex == compCnt - 1)
                                         {
-                                            correctVal = layerName.Substring(layerNameRun, comp.getLength());
+                                            correctVal = layerName.Substring(layerNameRun + 1, comp.getLength());
                                         }
                                         else
                                         {
@@ -952,11 +951,11 @@ namespace RevitToDWG
                         switch (context)
                         {
                             // Constant components show the first cell of their values table,
-                            // formatted by getCorrectLayerName, in column 1.
+                            // formatted by getCorrectLayerName, in the column being filled.
                             case LayerStandard.context.Constant:
                                 compIndex++;
 
-                                Control c = tableLayersProjection.GetControlFromPosition(1, compIndex);
+                                Control c = tablePanel.GetControlFromPosition(columnIndex, compIndex);
 
                                 if (null != c)
                                 {
@@ -1050,8 +1049,9 @@ namespace RevitToDWG
                                         }
                                         else
                                         {
-                                            if (combo.Items.Count > 0)
-                                                combo.SelectedIndex = 0;
+                                            // The combo is sorted, so the missing marker is selected
+                                            // as an item, not as index 0.
+                                            combo.SelectedItem = textMissing;
                                         }
                                     }
                                     else

@@ -517,7 +517,8 @@ namespace RevitToDWG
             LayerAssignment la = curSetting.getLayerAssignment();
             System.Data.DataTable layerAssignmentTable = la.getDataTable();
             // The table is rebuilt from the tree, so rows for categories not in the tree are lost
-            // when saved.
+            // when saved; updateAssignmentTable maps each node to its new row, as the cleared rows
+            // are gone.
             layerAssignmentTable.Rows.Clear();
             foreach (TreeNode node in treeLayer.Nodes)
             {
@@ -550,6 +551,7 @@ namespace RevitToDWG
                     dr[System.Enum.GetName(typeof(LayerAssignment.cols), LayerAssignment.cols.LayerSec)] = li.LayerSec;
                     dr[System.Enum.GetName(typeof(LayerAssignment.cols), LayerAssignment.cols.SpecialType)] = li.specialType;
                     dt.Rows.Add(dr);
+                    treeNodeToDataRow[node] = dr;
                 }
             }
             foreach (TreeNode subNode in node.Nodes) updateAssignmentTable(ref dt, subNode);
@@ -656,6 +658,9 @@ namespace RevitToDWG
 
         private void tabLayerWalls_Enter(object sender, EventArgs e)
         {
+            // Focus coming back into the tab already shown (Mono raises Enter again when focus
+            // moves between its grids) must not reload it over pending edits.
+            if ((tabs)propSheet.SelectedIndex == iLastActiveTab) return;
             // Leaving the general tab does not fire when the user comes back to it, so changes are
             // checked here as well.
             CheckChanges(); // This is also done when leaving the tabLayerGeneral but this is necessary when returning on it.
@@ -824,6 +829,9 @@ namespace RevitToDWG
 
             unsusedParameterAttAssignments.Clear();
 
+            // The grid gets its handle before it is filled: Mono rebuilds a grid's rows when its
+            // handle is made on showing, which would count as removed rows (no effect on Windows).
+            IntPtr dgMatHandle = dgMat.Handle;
             if(!Utils.FillComboBoxGrid(ref dgMat, DgAddValue_dgMat, dtMatAssignments, ref unsusedParameterAttAssignments)) return;
             dgMat.Columns[1].DefaultCellStyle.Font = layerFont;
             w = dgMat.Width - SystemInformation.VerticalScrollBarWidth - dgMat.RowHeadersWidth - 2;

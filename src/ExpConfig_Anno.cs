@@ -63,6 +63,9 @@ namespace RevitToDWG
                     butAddSymbAssignment.Enabled = true;
                     butDelSymbAssignment.Enabled = false;
                     SetModeSymbolLayerComponents(false);
+                    // The proposal below is shown, not recorded: bInInit keeps the change handlers
+                    // from marking the symbol modified (only Add makes an assignment).
+                    bInInit = true;
                     // Without a stored row, a replacement category for this one is offered first.
                     // The replacement names are added before the sorted category list, so index 0
                     // selects the first replacement.
@@ -100,14 +103,15 @@ namespace RevitToDWG
                     }
                     // Leave here so the rename radio buttons below are only set up for symbols
                     // that already have a stored row.
+                    bInInit = false;
                     return;
                 }
                 // Column 1 of the layout panel is rebuilt from the stored layer and colour before
-                // the rename options are restored.
-                reconstructColumnFromLayerInfo(1, sInfoStructCur.Layer,sInfoStructCur.col, ref tableLayoutPanelSymbols);
-                // The radio buttons below fire CheckedChanged; bInInit keeps those handlers from
-                // counting this restore as a change.
+                // the rename options are restored. The cells and the radio buttons below fire
+                // their change handlers; bInInit keeps them from counting this restore (and the
+                // names built from half-filled cells) as a change.
                 bInInit = true;
+                reconstructColumnFromLayerInfo(1, sInfoStructCur.Layer,sInfoStructCur.col, ref tableLayoutPanelSymbols);
                 if (sInfoStructCur.bModifyBlock)
                 {
                     if (sInfoStructCur.bUseFromTemplate)
@@ -603,6 +607,7 @@ namespace RevitToDWG
         //
         private void projectionColorChangedForSymbols(object sender, EventArgs e)
         {
+            if (bInInit) return;
             if( treeSymbols.SelectedNode != null )
             {
                 symbolInfoStruct sInfoStructCur = (symbolInfoStruct)treeSymbols.SelectedNode.Tag;
@@ -630,6 +635,7 @@ namespace RevitToDWG
         //
         private void projectionLayerNameChangedForSymbols(object sender, EventArgs e)
         {
+            if (bInInit) return;
             if (treeSymbols.SelectedNode != null)
             {
                 symbolInfoStruct sInfoStructCur = (symbolInfoStruct)treeSymbols.SelectedNode.Tag;
@@ -729,9 +735,9 @@ namespace RevitToDWG
                     if (!bAuto)
                     {
                         bInInit = true;
-                        // Cell 3 holds the block name; if it is empty there is no attribute list
-                        // to show, so the method returns early.
-                        string name = r.Cells[3].Value.ToString();
+                        // Cell 0 (the block combo column) holds the block name; if it is empty
+                        // there is no attribute list to show, so the method returns early.
+                        string name = r.Cells[0].Value.ToString();
                         if (name.Length == 0)
                         {
                             bInInit = false;
@@ -820,7 +826,8 @@ namespace RevitToDWG
             curAnnoDefinition = type;
             getParametersList(null, curCat,out curlist, false);
 
-            attrName = r.Cells[3].Value.ToString();
+            // The block is the first column (cell 3 holds the category).
+            attrName = r.Cells[0].Value.ToString();
             if (!AcadUtils.getAttributesList(attrName, out plist))
             {
                 Utils.MsgFormatString("EXP_COMF_SYMB_STATUS_NO_ATTLIST", attrName);

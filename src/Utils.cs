@@ -717,12 +717,10 @@ namespace RevitToDWG
                     string aString = aRow["Parameter"].ToString();
                     if (aString == null) continue;
                     if (aString.Length == 0) continue;
-                    string start = aString.Substring(0, 1);
-                    // The first character is compared with the localized type prefix and becomes
-                    // "T". Any other first character becomes "I". This assumes that each localized
-                    // prefix is a single character.
-                    if (start == prefixFamType) aString = "T" + aString.Substring(1);
-                    else aString = "I" + aString.Substring(1);
+                    // The whole localized type prefix becomes "T", the instance prefix "I" (any
+                    // other first character is replaced by "I"); ":name" after it is kept.
+                    if (aString.StartsWith(prefixFamType)) aString = "T" + aString.Substring(prefixFamType.Length);
+                    else aString = "I" + aString.Substring(aString.StartsWith(prefixFamInstance) ? prefixFamInstance.Length : 1);
                     aRow["Parameter"] = aString;
 
                     aString = aRow["Parameter2"].ToString();
@@ -730,9 +728,8 @@ namespace RevitToDWG
                     // the Length check.
                     if (aString == null) continue;
                     if (aString.Length == 0) continue;
-                    start = aString.Substring(0, 1);
-                    if (start == prefixFamType) aString = "T" + aString.Substring(1);
-                    else aString = "I" + aString.Substring(1);
+                    if (aString.StartsWith(prefixFamType)) aString = "T" + aString.Substring(prefixFamType.Length);
+                    else aString = "I" + aString.Substring(aString.StartsWith(prefixFamInstance) ? prefixFamInstance.Length : 1);
                     aRow["Parameter2"] = aString;
                 }
                 else
