@@ -96,8 +96,23 @@ namespace RevitToDWG
 
             int nPlines = 0;
             bool bError = false;
-            using (Database db = new Database(true, true))
+            // A drawing already exported for this view takes the polylines beside its entities;
+            // it is read with ReadWrite sharing because it is saved back to the same path.
+            bool bExists = File.Exists(dwgPath);
+            using (Database db = new Database(!bExists, true))
             {
+                if (bExists)
+                {
+                    try
+                    {
+                        db.ReadDwgFile(dwgPath, System.IO.FileShare.ReadWrite, true, "");
+                    }
+                    catch
+                    {
+                        Utils.MsgForm("ERR_PROC_DWG");
+                        return;
+                    }
+                }
                 Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase = db;
                 using (Autodesk.AutoCAD.DatabaseServices.Transaction trans = db.TransactionManager.StartTransaction())
                 {

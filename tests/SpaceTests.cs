@@ -57,6 +57,32 @@ namespace RevitToDWG.Tests
         }
 
         /// <summary>
+        /// A drawing already written for the view keeps its entities and takes the polylines.
+        /// </summary>
+        [Fact]
+        public void DrawingOfTheViewKeepsItsEntities()
+        {
+            string export;
+            TestHost.FreshDataDir(out export);
+            File.Copy(Path.Combine(TestHost.Root, "stubs", "SampleModel", "Block_DWGS", "DoorTag.dwg"), Path.Combine(export, "Level 1.dwg"));
+            CreateSpaces("Level 1");
+
+            List<string> found = new List<string>();
+            using (Database db = new Database(false, true))
+            {
+                db.ReadDwgFile(Path.Combine(export, "Level 1.dwg"), FileShare.Read, true, "");
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                    foreach (ObjectId id in (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead))
+                        found.Add(tr.GetObject(id, OpenMode.ForRead).GetType().Name);
+                }
+            }
+            Assert.Equal(4, found.FindAll(t => t == "Line").Count);
+            Assert.Equal(3, found.FindAll(t => t == "Polyline").Count);
+        }
+
+        /// <summary>
         /// A floor plan without rooms gives NO_SPACES_FOUND and writes no drawing.
         /// </summary>
         [Fact]
