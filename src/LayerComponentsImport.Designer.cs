@@ -4,7 +4,6 @@ namespace RevitToDWG
     {
         private System.Windows.Forms.RadioButton radioTemplate;
         private System.Windows.Forms.TextBox textTemplate;
-        private System.Windows.Forms.Button butSelTemplate;
         private System.Windows.Forms.RadioButton radioSetup;
         private System.Windows.Forms.ComboBox comboSetups;
         private System.Windows.Forms.Label labelLayers;
@@ -28,7 +27,6 @@ namespace RevitToDWG
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(LayerComponentsImport));
             this.radioTemplate = new System.Windows.Forms.RadioButton();
             this.textTemplate = new System.Windows.Forms.TextBox();
-            this.butSelTemplate = new System.Windows.Forms.Button();
             this.radioSetup = new System.Windows.Forms.RadioButton();
             this.comboSetups = new System.Windows.Forms.ComboBox();
             this.labelLayers = new System.Windows.Forms.Label();
@@ -50,13 +48,6 @@ namespace RevitToDWG
             resources.ApplyResources(this.textTemplate, "textTemplate");
             this.textTemplate.Name = "textTemplate";
             this.textTemplate.ReadOnly = true;
-            // 
-            // butSelTemplate
-            // 
-            resources.ApplyResources(this.butSelTemplate, "butSelTemplate");
-            this.butSelTemplate.Name = "butSelTemplate";
-            this.butSelTemplate.UseVisualStyleBackColor = true;
-            this.butSelTemplate.Click += new System.EventHandler(this.butSelTemplate_Click);
             // 
             // radioSetup
             // 
@@ -115,7 +106,6 @@ namespace RevitToDWG
             this.CancelButton = this.butCancel;
             this.Controls.Add(this.radioTemplate);
             this.Controls.Add(this.textTemplate);
-            this.Controls.Add(this.butSelTemplate);
             this.Controls.Add(this.radioSetup);
             this.Controls.Add(this.comboSetups);
             this.Controls.Add(this.labelLayers);

@@ -135,28 +135,6 @@ namespace RevitToDWG
             }
         }
 
-        /// <summary>
-        /// Another drawing can be chosen in place of the template.
-        /// </summary>
-        private void butSelTemplate_Click(object sender, EventArgs e)
-        {
-            OpenFileDialog fileDi = new OpenFileDialog();
-            fileDi.InitialDirectory = ReviToDWG_App.getBaseDir() + "\\Block_DWGS";
-            fileDi.Filter = "DWG|*.dwg|DWT|*.dwt";
-            if (fileDi.ShowDialog() == DialogResult.OK)
-            {
-                textTemplate.Text = fileDi.FileName;
-                if (radioTemplate.Checked)
-                {
-                    readLayers(true);
-                }
-                else
-                {
-                    radioTemplate.Checked = true;
-                }
-            }
-        }
-
         private void butOK_Click(object sender, EventArgs e)
         {
             bDoAppend = checkAppend.Checked;
