@@ -22,6 +22,25 @@ namespace RevitToDWG.Tests
         }
 
         /// <summary>
+        /// Describes each model space entity of a drawing.
+        /// </summary>
+        private static List<string> ModelSpace(string file, Func<Transaction, DBObject, string> describe)
+        {
+            List<string> found = new List<string>();
+            using (Database db = new Database(false, true))
+            {
+                db.ReadDwgFile(file, FileShare.Read, true, "");
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                    foreach (ObjectId id in (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead))
+                        found.Add(describe(tr, tr.GetObject(id, OpenMode.ForRead)));
+                }
+            }
+            return found;
+        }
+
+        /// <summary>
         /// J6: the two rooms of Level 1 (one with a hole) give two closed polylines on the space
         /// layer with its colour and one on the subtraction layer, in "Level 1.dwg".
         /// </summary>
@@ -35,21 +54,12 @@ namespace RevitToDWG.Tests
             ConfigSettings cs = ReviToDWG_App.configManager.GetCurSetting();
             string space = cs.getLayerSpace() + " " + cs.getColLayerSpace() + " True";
             List<string> expected = new List<string> { space, space, cs.getLayerSubtraction() + " " + cs.getColLayerSub() + " True" };
-            List<string> found = new List<string>();
-            using (Database db = new Database(false, true))
+            List<string> found = ModelSpace(Path.Combine(export, "Level 1.dwg"), (tr, o) =>
             {
-                db.ReadDwgFile(Path.Combine(export, "Level 1.dwg"), FileShare.Read, true, "");
-                using (Transaction tr = db.TransactionManager.StartTransaction())
-                {
-                    BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                    foreach (ObjectId id in (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead))
-                    {
-                        Polyline pl = (Polyline)tr.GetObject(id, OpenMode.ForRead);
-                        LayerTableRecord layer = (LayerTableRecord)tr.GetObject(pl.LayerId, OpenMode.ForRead);
-                        found.Add(pl.Layer + " " + layer.Color.EntityColor.ColorIndex + " " + pl.Closed);
-                    }
-                }
-            }
+                Polyline pl = (Polyline)o;
+                LayerTableRecord layer = (LayerTableRecord)tr.GetObject(pl.LayerId, OpenMode.ForRead);
+                return pl.Layer + " " + layer.Color.EntityColor.ColorIndex + " " + pl.Closed;
+            });
             expected.Sort(StringComparer.Ordinal);
             found.Sort(StringComparer.Ordinal);
             Assert.Equal(expected, found);
@@ -67,17 +77,7 @@ namespace RevitToDWG.Tests
             File.Copy(Path.Combine(TestHost.Root, "stubs", "SampleModel", "Block_DWGS", "DoorTag.dwg"), Path.Combine(export, "Level 1.dwg"));
             CreateSpaces("Level 1");
 
-            List<string> found = new List<string>();
-            using (Database db = new Database(false, true))
-            {
-                db.ReadDwgFile(Path.Combine(export, "Level 1.dwg"), FileShare.Read, true, "");
-                using (Transaction tr = db.TransactionManager.StartTransaction())
-                {
-                    BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                    foreach (ObjectId id in (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead))
-                        found.Add(tr.GetObject(id, OpenMode.ForRead).GetType().Name);
-                }
-            }
+            List<string> found = ModelSpace(Path.Combine(export, "Level 1.dwg"), (tr, o) => o.GetType().Name);
             Assert.Equal(4, found.FindAll(t => t == "Line").Count);
             Assert.Equal(3, found.FindAll(t => t == "Polyline").Count);
         }
