@@ -23,6 +23,8 @@ namespace RevitToDWG
         private revitDB.Document doc = null;
         private revitDB.View view = null;
         private ConfigSettings curSetting = null;
+        // Drawing units per foot: the exported drawing is in the model's length unit.
+        private double unitsPerFoot = 1.0;
 
         /// <summary>
         /// Sets the localized texts; the document is read on Load.
@@ -42,6 +44,7 @@ namespace RevitToDWG
             UIDocument uidoc = ReviToDWG_App.gCommandData.Application.ActiveUIDocument;
             doc = uidoc.Document;
             view = uidoc.ActiveView;
+            unitsPerFoot = 304.8 / ExportDlg.getLayoutScale(doc);
             readSettings();
         }
 
@@ -194,14 +197,14 @@ namespace RevitToDWG
                 foreach (BoundarySegment seg in loop)
                 {
                     XYZ pt = seg.GetCurve().GetEndPoint(0);
-                    pts.Add(new Point2d(pt.X, pt.Y));
+                    pts.Add(new Point2d(pt.X * unitsPerFoot, pt.Y * unitsPerFoot));
                 }
                 if (pts.Count < 3) return null;
                 loopPoints.Add(pts);
             }
 
             XYZ ptLoc = (room.Location as LocationPoint).Point;
-            spaceStruct space = new spaceStruct(addPolyline(trans, ms, loopPoints[0], idLayerSpace), new Point3d(ptLoc.X, ptLoc.Y, ptLoc.Z));
+            spaceStruct space = new spaceStruct(addPolyline(trans, ms, loopPoints[0], idLayerSpace), new Point3d(ptLoc.X * unitsPerFoot, ptLoc.Y * unitsPerFoot, ptLoc.Z * unitsPerFoot));
             for (int i = 1; i < loopPoints.Count; i++)
             {
                 space.idsIslands.Add(addPolyline(trans, ms, loopPoints[i], idLayerSub));

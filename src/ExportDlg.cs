@@ -238,7 +238,7 @@ namespace RevitToDWG
         /// Factor that takes an exported sheet's layout from the model's length unit (the unit
         /// Revit draws the export in) to the template's paper space in millimetres.
         /// </summary>
-        private double getLayoutScale()
+        internal static double getLayoutScale(revitDB.Document doc)
         {
             switch (doc.GetUnits().GetFormatOptions(revitDB.UnitType.UT_Length).DisplayUnits)
             {
@@ -274,7 +274,7 @@ namespace RevitToDWG
                 if (!File.Exists(templatePath))
                     templatePath = ReviToDWG_App.getBaseDir() + "\\Block_DWGS\\" + templatePath;
             }
-            double scale = getLayoutScale();
+            double scale = getLayoutScale(doc);
 
             ProgressDisplay progress = new ProgressDisplay();
             progress.resetProgressControl(2 * views.Count);

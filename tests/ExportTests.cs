@@ -16,7 +16,7 @@ namespace RevitToDWG.Tests
         /// the steps drive the export dialog, one per tick while it is enabled (the progress
         /// display and message boxes shown during an export are left to TestHost.Drive).
         /// </summary>
-        private static void Export(string view, string model, params Action<ExportDlg>[] steps)
+        internal static void Export(string view, string model, params Action<ExportDlg>[] steps)
         {
             string message;
             Result result = Result.Failed;

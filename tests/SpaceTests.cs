@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.Revit.UI;
 using Xunit;
 
@@ -42,28 +43,37 @@ namespace RevitToDWG.Tests
 
         /// <summary>
         /// J6: the two rooms of Level 1 (one with a hole) give two closed polylines on the space
-        /// layer with its colour and one on the subtraction layer, in "Level 1.dwg".
+        /// layer with its colour and one on the subtraction layer, in "Level 1.dwg" as the export
+        /// wrote it: in its unit, inside the exterior walls (1.05 ft thick) on every side.
         /// </summary>
         [Fact]
         public void RoomsBecomeClosedPolylinesOnTheSpaceLayers()
         {
             string export;
             TestHost.FreshDataDir(out export);
+            ExportTests.Export("Level 1", null, d => TestHost.Click(d, "butExport"), d => d.Close());
             CreateSpaces("Level 1");
 
             ConfigSettings cs = ReviToDWG_App.configManager.GetCurSetting();
             string space = cs.getLayerSpace() + " " + cs.getColLayerSpace() + " True";
             List<string> expected = new List<string> { space, space, cs.getLayerSubtraction() + " " + cs.getColLayerSub() + " True" };
+            Extents3d walls = new Extents3d(), rooms = new Extents3d();
             List<string> found = ModelSpace(Path.Combine(export, "Level 1.dwg"), (tr, o) =>
             {
-                Polyline pl = (Polyline)o;
+                Polyline pl = o as Polyline;
+                if (pl != null && pl.Layer == "Walls") walls.AddExtents(pl.GeometricExtents);
+                if (pl == null || (pl.Layer != cs.getLayerSpace() && pl.Layer != cs.getLayerSubtraction())) return null;
+                rooms.AddExtents(pl.GeometricExtents);
                 LayerTableRecord layer = (LayerTableRecord)tr.GetObject(pl.LayerId, OpenMode.ForRead);
                 return pl.Layer + " " + layer.Color.EntityColor.ColorIndex + " " + pl.Closed;
             });
+            found.RemoveAll(d => d == null);
             expected.Sort(StringComparer.Ordinal);
             found.Sort(StringComparer.Ordinal);
             Assert.Equal(expected, found);
             Assert.Equal(TestHost.Text("MSG_SPACES_CREATED", 3), TestHost.Messages[0]);
+            double[] gaps = { rooms.MinPoint.X - walls.MinPoint.X, rooms.MinPoint.Y - walls.MinPoint.Y, walls.MaxPoint.X - rooms.MaxPoint.X, walls.MaxPoint.Y - rooms.MaxPoint.Y };
+            Assert.All(gaps, g => Assert.Equal(1.05 * 304.8, g, 6));
         }
 
         /// <summary>
