@@ -66,6 +66,7 @@ namespace RevitToDWG
 
             // right hand side lists are initially empty
             this.refreshListBoxes(true, false);
+            this.listBox1.Enabled = false;
             this.listBox2.Enabled = false;
             this.butDelCfg.Enabled = false;
             this.butRename.Enabled = false;
@@ -84,10 +85,12 @@ namespace RevitToDWG
             dlg.ShowNewFolderButton = false;
             dlgRes = dlg.ShowDialog();
 
-            // Both lists stay disabled until a folder other than the current one has been read
-            // successfully.
+            // Both lists, and so export and import, stay disabled until a folder other than the
+            // current one has been read successfully.
             this.listBox1.Enabled = false;
             this.listBox2.Enabled = false;
+            this.butExp.Enabled = false;
+            this.butImp.Enabled = false;
 
             // don't want to export to the current directory
             if (dlgRes == DialogResult.OK && dlg.SelectedPath.CompareTo(this.curAppdataPath) != 0)
@@ -545,6 +548,7 @@ namespace RevitToDWG
                 }
             }
             if (!bRes) Utils.MsgFormatString("CONFIG_DEL_ERR", lastSelectedConfig);
+            else handleRenameDelButtons();
         }
 
         private void textNewConfName_TextChanged(object sender, EventArgs e)
@@ -605,6 +609,7 @@ namespace RevitToDWG
                 }
             }
             if (!bRes) Utils.MsgFormatString("RENAME_ERR", textNewConfName.Text);
+            else this.lastSelectedConfig = this.textNewConfName.Text;
         }
 
         /// <summary>

@@ -162,6 +162,24 @@ namespace RevitToDWG.Tests
         }
 
         /// <summary>
+        /// The steps that pick a folder with Select Folder: the button, then in Mono's folder
+        /// dialog the user's pick and OK.
+        /// </summary>
+        private static Action<Form>[] PickFolder(string folder)
+        {
+            return new Action<Form>[]
+            {
+                f => TestHost.Click(f, "butSelDir"),
+                f =>
+                {
+                    object dlg = TestHost.Get<object>(f, "owner");
+                    dlg.GetType().GetField("selectedPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dlg, folder);
+                    TestHost.Call(dlg, "OnClickOKButton", null, EventArgs.Empty);
+                }
+            };
+        }
+
+        /// <summary>
         /// Opens ConfigExpImp from the export dialog, picks the other folder, runs the steps on it,
         /// closes it and hands the export dialog to last. Returns the string keys looked up meanwhile.
         /// </summary>
@@ -171,16 +189,9 @@ namespace RevitToDWG.Tests
             KeyLog log = null;
             List<Action<Form>> all = new List<Action<Form>>
             {
-                f => { log = new KeyLog { Inner = (ResourceManager)rmField.GetValue(null) }; rmField.SetValue(null, log); TestHost.Click(f, "butConfigExpImp"); },
-                f => TestHost.Click(f, "butSelDir"),
-                f =>
-                {
-                    // Mono's folder dialog: the user's pick, then OK.
-                    object dlg = TestHost.Get<object>(f, "owner");
-                    dlg.GetType().GetField("selectedPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dlg, other);
-                    TestHost.Call(dlg, "OnClickOKButton", null, EventArgs.Empty);
-                }
+                f => { log = new KeyLog { Inner = (ResourceManager)rmField.GetValue(null) }; rmField.SetValue(null, log); TestHost.Click(f, "butConfigExpImp"); }
             };
+            all.AddRange(PickFolder(other));
             all.AddRange(steps);
             all.Add(f => TestHost.Click(f, "butEnd"));
             all.Add(f => { last(f); f.Close(); });
@@ -280,6 +291,34 @@ namespace RevitToDWG.Tests
 
             Assert.Empty(CsvNames(other));
             Assert.True(exportable);
+        }
+
+        /// <summary>
+        /// A refused folder leaves nothing to export to (Export stayed enabled and copied AIA
+        /// there); a configuration renamed on the other side is the one then deleted (the old name
+        /// was asked for and not found); after a delete no second one is offered.
+        /// </summary>
+        [Fact]
+        public void RefusedFolderRenameAndDeleteKeepTheDialogWorking()
+        {
+            string data;
+            string other = TwoDataDirs(out data);
+            string refused = Path.Combine(TestHost.NewDir(), "exchange");
+            Directory.CreateDirectory(refused);
+            bool secondDelete = true;
+            List<Action<Form>> steps = new List<Action<Form>> { f => Select(f, "listBox1", "AIA") };
+            steps.AddRange(PickFolder(refused));
+            steps.Add(f => TestHost.Click(f, "butExp"));
+            steps.AddRange(PickFolder(other));
+            steps.Add(f => { Select(f, "listBox2", "Other"); TestHost.Get<TextBox>(f, "textNewConfName").Text = "ExtRenamed"; TestHost.Click(f, "butRename"); });
+            steps.Add(f => TestHost.Click(f, "butDelCfg"));
+            steps.Add(f => secondDelete = TestHost.Get<Button>(f, "butDelCfg").Enabled);
+            RunExchange(other, f => { }, null, steps.ToArray());
+
+            Assert.Empty(Directory.GetFileSystemEntries(refused));
+            Assert.Empty(CsvNames(other));
+            Assert.False(Directory.Exists(Path.Combine(other, "Configurations", "ExtRenamed")));
+            Assert.False(secondDelete);
         }
     }
 }
