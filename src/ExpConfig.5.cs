@@ -975,6 +975,10 @@ namespace RevitToDWG
     /// </summary>
     private void tabGeneralOptions_Enter( object sender, EventArgs e )
     {
+      // Focus coming back into the tab already shown (Mono raises Enter again when focus moves
+      // between its controls) must not reload it over pending edits.
+      if( (tabs) propSheet.SelectedIndex == iLastActiveTab ) return;
+
       CheckChanges();    // needed when we return from <Block and Layer Lists>
       
       bMessageLayout1Displayed = false;

@@ -346,7 +346,7 @@ namespace RevitToDWG {
                 // folder.
                 int index = fileName.IndexOf(dir);
                 if (index != -1) {
-                    index = fileName.LastIndexOf('\\');
+                    index = fileName.LastIndexOfAny(new char[] { '\\', '/' });
                     // Just leave the file name. We supoose the file is in dir
                     fileName = fileName.Substring(index + 1);
                     index = fileName.IndexOf('\\');
@@ -732,6 +732,9 @@ namespace RevitToDWG {
         }
 
         private void tabLayerGeneral_Enter(object sender, EventArgs e) {
+            // Focus coming back into the tab already shown (Mono raises Enter again when focus
+            // moves between its controls) must not reload it over pending edits.
+            if ((tabs)propSheet.SelectedIndex == iLastActiveTab) return;
             // The change check runs before and after resetting the tree state.
             CheckChanges();
             treeLayerExpanded = false;

@@ -46,6 +46,7 @@ namespace RevitToDWG.Tests
                 Get<ComboBox>(f, "comboExportSettings").SelectedItem = "Setup AIA";
                 Get<ComboBox>(f, "comboUnit").SelectedIndex = 3;
                 Get<CheckBox>(f, "checkXrefs").Checked = true;
+                TestHost.Call(f, "tabGeneralOptions_Enter", f, EventArgs.Empty);
                 Get<Button>(f, "butApply").PerformClick();
             }));
             Assert.Equal(new[] { TestHost.Text("ERR_SHEET", TestHost.Text("NO_LAYER_SPACE") + "\n"), TestHost.Text("ERR_SHEET", TestHost.Text("NO_COL_SPACE") + "\n") }, refusals);
@@ -133,6 +134,7 @@ namespace RevitToDWG.Tests
                     ComboBox minor = (ComboBox)LayerCell(f, 1, 3);
                     minor.SelectedItem = minor.Items.Cast<object>().First(i => i.ToString().StartsWith("FULL|"));
                     LayerCell(f, 1, -2).Text = "3";
+                    TestHost.Call(f, "tabLayerGeneral_Enter", f, EventArgs.Empty);
                     Get<Button>(f, "butApply").PerformClick();
                     LayerCell(f, 1, -2).Text = "4";
                     Get<Button>(f, "butApply").PerformClick();
