@@ -556,12 +556,10 @@ namespace RevitToDWG {
             string[] lstdFolders = System.IO.Directory.GetDirectories(basepath, "*", System.IO.SearchOption.AllDirectories);
 
             bool bAlreadyExists = false;
-            int index;
             string path, lstdDirName;
             foreach (string lstdPath in lstdFolders) {
                 path = lstdPath;
-                index = path.LastIndexOf("\\");
-                lstdDirName = path.Substring(index + 1);
+                lstdDirName = System.IO.Path.GetFileName(path);
                 if (lstdDirName.CompareTo(newName) == 0) {
                     bAlreadyExists = true;
                     break;
@@ -580,8 +578,7 @@ namespace RevitToDWG {
 
             foreach (string lstdPath in lstdCSVFiles) {
                 path = lstdPath;
-                index = path.LastIndexOf("\\");
-                lstdDirName = path.Substring(index + 1);
+                lstdDirName = System.IO.Path.GetFileName(path);
                 if (lstdDirName.CompareTo(newTestFile) == 0) {
                     bAlreadyExists = true;
                     break;

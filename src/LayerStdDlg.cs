@@ -137,11 +137,12 @@ namespace RevitToDWG
                 // Index 0 of comboBoxStructural is the LST_NONE entry and the other items follow
                 // grid row order. Row index is therefore SelectedIndex - 1; for example, item 3
                 // reads grid row 2.
-                int len = int.Parse(dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.Length].Value.ToString());
-                bool fixedSize = bool.Parse(dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.FixedSize].Value.ToString());
-                string compName = dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.Component].Value.ToString();
-                string delimiter = dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.Delimiter].Value.ToString();
-                string vall = dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.Values].Value.ToString();
+                // A cell not filled in yet (a check box never clicked) reads as 0, false or empty.
+                int len = Convert.ToInt32(dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.Length].Value);
+                bool fixedSize = Convert.ToBoolean(dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.FixedSize].Value);
+                string compName = Convert.ToString(dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.Component].Value);
+                string delimiter = Convert.ToString(dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.Delimiter].Value);
+                string vall = Convert.ToString(dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.Values].Value);
                 // The grid shows localized strings, so the enum is recovered by position in
                 // valuesList. That list must keep the LayerStandard.values order. An unknown
                 // string gives -1, which matches no case.
@@ -291,11 +292,15 @@ namespace RevitToDWG
 
         /// <summary>
         /// Rebuilt after every cell edit and row removal so the list follows the current component
-        /// names. The previous structural component is reselected by name; if it was renamed or
-        /// removed, the selection falls back to none.
+        /// names. The previous structural component (the one chosen in the combo, or at the first
+        /// build the one loaded) is reselected by name; if it was renamed or removed, the
+        /// selection falls back to none.
         /// </summary>
         private void buildComboStructural()
         {
+            string previous = comboBoxStructural.Items.Count == 0
+                ? (structuralComponent != null ? structuralComponent.getComponentName() : null)
+                : (comboBoxStructural.SelectedIndex > 0 ? comboBoxStructural.SelectedItem.ToString() : null);
             comboBoxStructural.Items.Clear();
             // Items.Add returns the new item's index, so the none entry is index 0 and is the
             // default selection.
@@ -310,7 +315,7 @@ namespace RevitToDWG
                     {
                         var componentName = cell.Value.ToString();
                         defaultVal = comboBoxStructural.Items.Add(componentName);
-                        if (structuralComponent != null && componentName.Equals(structuralComponent.getComponentName()))
+                        if (componentName.Equals(previous))
                         {
                             index = defaultVal;
                         }
@@ -1041,7 +1046,9 @@ namespace RevitToDWG
         private void dlg_KeyPress(object sender, KeyPressEventArgs e)
         {
             // KeyPreview is on, so keys typed into the grid's editing control reach the form
-            // first. They are filtered according to the column of the current cell.
+            // first. They are filtered according to the column of the current cell; without one
+            // (an empty grid under Mono) there is nothing to filter by.
+            if (dgv.CurrentCell == null) return;
             switch ((dlgcols)dgv.CurrentCell.ColumnIndex)
             {
                 case dlgcols.Delimiter:

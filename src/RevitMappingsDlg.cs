@@ -152,7 +152,9 @@ namespace RevitToDWG
         /// </summary>
         private void dgvRevitElements_SelectionChanged(object sender, EventArgs e)
         {
-            // CurrentRow is assumed to exist here.
+            // A cleared selection (dgvLayerStd_SelectionChanged clears it) selects no value, so the
+            // value just clicked stays selected. CurrentRow is assumed to exist otherwise.
+            if (dgvRevitElements.SelectedCells.Count == 0) return;
             string revit = dgvRevitElements.CurrentRow.Cells[1].Value.ToString();
             string layerStd;
             if (mappingsDict.TryGetValue(revit, out layerStd) && layerStd != null)

@@ -29,7 +29,7 @@ namespace RevitToDWG.Tests
                 string.Join("|", ls.Select(c => string.Join(",", c.getComponentName(), c.getValues(), c.isFixedSize(), c.isOmittable(), c.isAutomatic(), c.isStructural()))));
             DataTable st;
             ls.getStructuralComponentData(out st);
-            Assert.Equal("A|WALL,Walls;DOOR,Doors|WALL,FULL,Full height|WALL,Walls|True,STR;False,NST", string.Join("|", Rows(ls.getComponentValuesTable("Disc")),
+            Assert.Equal("A|WALL,Walls;DOOR,Doors|WALL,FULL,Full height|WALL,Walls;DOOR,Doors|True,STR;False,NST", string.Join("|", Rows(ls.getComponentValuesTable("Disc")),
                 Rows(ls.getComponentValuesTable("Major")), Rows(ls.getComponentValuesTable("Minor")), Rows(ls.getMappingTable("Major")), Rows(st)));
             Assert.False(File.Exists(Path.Combine(baseDir, "LayerStandards", "__StructuralComponent.csv")));
         }
@@ -59,6 +59,16 @@ namespace RevitToDWG.Tests
             File.WriteAllText(Path.Combine(baseDir, "LayerStandards", "TST"), "");
             MakeStandard(null);
             Assert.Equal(string.Format(L("DIR_CREATE_PROBLEM"), baseDir + "\\LayerStandards\\TST\\"), TestHost.Messages[0]);
+
+            // ExpConfig's rename of the standard in use to the name of another standard's folder.
+            Directory.CreateDirectory(Path.Combine(baseDir, "LayerStandards", "Taken"));
+            TestHost.Drive(() => { using (var d = new ExpConfig()) d.ShowDialog(); }, TestHost.Steps(f =>
+            {
+                Get<TextBox>(f, "textLayerStandardName").Text = "Taken";
+                TestHost.Click(f, "butLstdRename");
+            }, f => f.Close()));
+            Assert.Equal(new[] { string.Format(L("LAYER_CONF_ALREADY_EXISTS"), "Taken") }, TestHost.Messages);
+            Assert.True(File.Exists(Path.Combine(baseDir, "LayerStandards", "AIA.csv")));
         }
 
         /// <summary>
@@ -240,7 +250,9 @@ namespace RevitToDWG.Tests
             {
                 DataGridView g = Get<DataGridView>(dlg, "dgv");
                 if (!(f is LayerStdDlg) || g.Rows.Count > 1) return;
-                Get<TextBox>(dlg, "textBoxLayerStd").Text = "TST";
+                TextBox name = Get<TextBox>(dlg, "textBoxLayerStd");
+                foreach (char ch in "TST")  // typed: the form's key filter sees each key
+                    Raise(name, "WndProc", Message.Create(name.Handle, 0x0102, (IntPtr)ch, IntPtr.Zero));
                 string[] rows = { "Disc,1,False,-,False,Constant,Constant", "Major,4,True,-,False,UserDefinedPerCategory,FixedList",
                                   "Minor,4,True,-,True,UserDefinedPerCategoryAndRepresentation,ContextList", "User,3,False,,False,UserDefinedPerExport,Any" };
                 for (int r = 0; r < rows.Length; r++)
@@ -250,7 +262,7 @@ namespace RevitToDWG.Tests
                     TypeIn(g, r, 0, c[0]);
                     TypeIn(g, r, 1, c[1]);
                     TypeIn(g, r, 3, c[3]);
-                    g.Rows[r].Cells[2].Value = bool.Parse(c[2]);
+                    if (bool.Parse(c[2])) g.Rows[r].Cells[2].Value = true;  // a box never ticked holds no value
                     g.Rows[r].Cells[4].Value = false;
                     g.Rows[r].Cells[5].Value = bool.Parse(c[4]);
                     Pick(g, r, 6, L("L_CONTEXT_OPT_" + c[5]));
@@ -269,8 +281,11 @@ namespace RevitToDWG.Tests
                 Click(g, 1, 10);
                 v = TestHost.FormsOf<RevitMappingsDlg>().Last();
                 DataGridView values = Get<DataGridView>(v, "dgvLayerStd"), revit = Get<DataGridView>(v, "dgvRevitElements");
-                values.CurrentCell = values.Rows[0].Cells[0];
-                Click(revit, revit.Rows.Cast<DataGridViewRow>().First(x => "Walls".Equals(x.Cells[1].Value)).Index, 0);
+                foreach (int value in new[] { 0, 1 })
+                {
+                    values.CurrentCell = values.Rows[value].Cells[0];
+                    Click(revit, revit.Rows.Cast<DataGridViewRow>().First(x => new[] { "Walls", "Doors" }[value].Equals(x.Cells[1].Value)).Index, 0);
+                }
                 Get<Button>(v, "butSave").PerformClick();
                 Click(g, 2, 8);
                 v = TestHost.FormsOf<ContextListValuesDlg>().Last();
@@ -280,6 +295,7 @@ namespace RevitToDWG.Tests
                 sc.SelectedIndex = sc.Items.IndexOf("User");
                 Get<TextBox>(dlg, "textBoxStructural").Text = "STR";
                 Get<TextBox>(dlg, "textBoxNonStructural").Text = "NST";
+                TypeIn(g, 3, 1, "3");
                 if (bad != null) bad(g);
                 // Posted, so that its message boxes are answered; a refused standard is cancelled.
                 dlg.BeginInvoke(new Action(() =>
