@@ -301,6 +301,8 @@ namespace RevitToDWG
             string previous = comboBoxStructural.Items.Count == 0
                 ? (structuralComponent != null ? structuralComponent.getComponentName() : null)
                 : (comboBoxStructural.SelectedIndex > 0 ? comboBoxStructural.SelectedItem.ToString() : null);
+            var structuralValue = comboBoxStructuralValue.SelectedItem as ComboBoxItem;
+            var nonStructuralValue = comboBoxNonStructuralValue.SelectedItem as ComboBoxItem;
             comboBoxStructural.Items.Clear();
             // Items.Add returns the new item's index, so the none entry is index 0 and is the
             // default selection.
@@ -323,8 +325,10 @@ namespace RevitToDWG
                 }
             }
             // Setting SelectedIndex raises comboBoxStructural_SelectedIndexChanged, which
-            // refreshes the value editors.
+            // refreshes the value editors; the list values chosen before are then chosen again.
             comboBoxStructural.SelectedIndex = index;
+            ComboBoxItem.select(comboBoxStructuralValue, structuralValue != null ? structuralValue.getVal() : null);
+            ComboBoxItem.select(comboBoxNonStructuralValue, nonStructuralValue != null ? nonStructuralValue.getVal() : null);
         }
         public bool isCreate()
         {
@@ -512,6 +516,9 @@ namespace RevitToDWG
                     }
                 }
             }
+            // Adding the columns has already built the combo under Mono; emptied, it is built
+            // again as the first time, with the structural component just loaded.
+            comboBoxStructural.Items.Clear();
             buildComboStructural();
         }
 

@@ -16,21 +16,28 @@ namespace RevitToDWG.Tests
     public class LayerStdTests
     {
         /// <summary>
-        /// A standard made by New (as ExpConfig opens it) and saved is read back equal.
+        /// A standard made by New (as ExpConfig opens it) and saved is read back equal, and again
+        /// after ExpConfig's Edit has opened and saved it unchanged.
         /// </summary>
         [Fact]
         public void NewStandardIsReadBackEqual()
         {
             string baseDir = Start();
             MakeStandard(null);
-            LayerStandard ls = Read();
-            // name, values, fixed size, omittable, automatic, structural
-            Assert.Equal("Disc,Constant,False,False,False,False|Major,FixedList,True,False,True,False|Minor,ContextList,True,True,False,False|User,Any,False,False,False,True",
-                string.Join("|", ls.Select(c => string.Join(",", c.getComponentName(), c.getValues(), c.isFixedSize(), c.isOmittable(), c.isAutomatic(), c.isStructural()))));
-            DataTable st;
-            ls.getStructuralComponentData(out st);
-            Assert.Equal("A|WALL,Walls;DOOR,Doors|WALL,FULL,Full height|WALL,Walls;DOOR,Doors|True,STR;False,NST", string.Join("|", Rows(ls.getComponentValuesTable("Disc")),
-                Rows(ls.getComponentValuesTable("Major")), Rows(ls.getComponentValuesTable("Minor")), Rows(ls.getMappingTable("Major")), Rows(st)));
+            for (int edit = 0; edit < 2; edit++)
+            {
+                LayerStandard ls = Read();
+                // name, values, fixed size, omittable, automatic, structural
+                Assert.Equal("Disc,Constant,False,False,False,False|Major,FixedList,True,False,True,True|Minor,ContextList,True,True,False,False|User,Any,False,False,False,False",
+                    string.Join("|", ls.Select(c => string.Join(",", c.getComponentName(), c.getValues(), c.isFixedSize(), c.isOmittable(), c.isAutomatic(), c.isStructural()))));
+                DataTable st;
+                ls.getStructuralComponentData(out st);
+                Assert.Equal("A|WALL,Walls;DOOR,Doors|WALL,FULL,Full height|WALL,Walls;DOOR,Doors|True,WALL;False,DOOR", string.Join("|", Rows(ls.getComponentValuesTable("Disc")),
+                    Rows(ls.getComponentValuesTable("Major")), Rows(ls.getComponentValuesTable("Minor")), Rows(ls.getMappingTable("Major")), Rows(st)));
+                UseStandard("TST");
+                TestHost.Drive(() => { using (var d = new ExpConfig()) d.ShowDialog(); }, TestHost.Steps(f => TestHost.Click(f, "butEditLayerStd"),
+                    f => Get<Button>(f, "butSave").PerformClick(), f => f.Close()));
+            }
             Assert.False(File.Exists(Path.Combine(baseDir, "LayerStandards", "__StructuralComponent.csv")));
         }
 
@@ -241,7 +248,8 @@ namespace RevitToDWG.Tests
         /// <summary>
         /// Makes the standard TST in LayerStdDlg opened as by ExpConfig's New: Disc (Constant A),
         /// Major (fixed FixedList, automatic, WALL mapped to Walls), Minor (fixed omittable
-        /// ContextList WALL/FULL), User (Any, structural STR/NST); then bad(grid) and Save.
+        /// ContextList WALL/FULL), User (Any); Major is structural WALL / non-structural DOOR before
+        /// User's length is edited; then bad(grid) and Save.
         /// </summary>
         private static void MakeStandard(Action<DataGridView> bad)
         {
@@ -292,9 +300,12 @@ namespace RevitToDWG.Tests
                 Get<DataGridView>(v, "dataGridView").Rows.Add("WALL", "FULL", "Full height");
                 Get<Button>(v, "butSave").PerformClick();
                 ComboBox sc = Get<ComboBox>(dlg, "comboBoxStructural");
-                sc.SelectedIndex = sc.Items.IndexOf("User");
-                Get<TextBox>(dlg, "textBoxStructural").Text = "STR";
-                Get<TextBox>(dlg, "textBoxNonStructural").Text = "NST";
+                sc.SelectedIndex = sc.Items.IndexOf("Major");
+                foreach (var v2 in new[] { ("comboBoxStructuralValue", "WALL|Walls"), ("comboBoxNonStructuralValue", "DOOR|Doors") })
+                {
+                    ComboBox c2 = Get<ComboBox>(dlg, v2.Item1);
+                    c2.SelectedItem = c2.Items.Cast<object>().First(x => x.ToString() == v2.Item2);
+                }
                 TypeIn(g, 3, 1, "3");
                 if (bad != null) bad(g);
                 // Posted, so that its message boxes are answered; a refused standard is cancelled.
