@@ -326,6 +326,7 @@ namespace RevitToDWG
                         liSub.LayerSec = "";
                         liSub.specialType = (int)LayerAssignment.rowsSpecial.notSpecial;
                         liSub.categoryType = categoryType;
+                        liSub.parent = li;
                         node.Tag = liSub;
                         newNode.Nodes.Add(node);
                         layerAssigned.Add(subCat.Id.IntegerValue);
@@ -425,6 +426,7 @@ namespace RevitToDWG
                     liSub.LayerSec = "";
                     liSub.specialType = (int)LayerAssignment.rowsSpecial.notSpecial;
                     liSub.categoryType = categoryType;
+                    liSub.parent = li;
                     node.Tag = liSub;
                     newNode.Nodes.Add(node);
                 }

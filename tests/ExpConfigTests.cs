@@ -116,7 +116,8 @@ namespace RevitToDWG.Tests
         /// Layer assignment: visiting Room Tags and Walls leaves their names as stored (the last
         /// omittable component read after its delimiter, "missing" kept, the section's constant
         /// refilled); Walls' Minor and colour edited in projection are written by Apply, a second
-        /// edit after Apply is written too, and reopening shows it.
+        /// edit after Apply is written too, and reopening shows it; Walls' subcategory Common
+        /// Edges, given its names by "Assign to subcategories" and then selected, keeps them.
         /// </summary>
         [Fact]
         public void LayerAssignmentTabWritesLayerAssignments()
@@ -138,11 +139,16 @@ namespace RevitToDWG.Tests
                     Get<Button>(f, "butApply").PerformClick();
                     LayerCell(f, 1, -2).Text = "4";
                     Get<Button>(f, "butApply").PerformClick();
+                    Get<Button>(f, "butAssingSub").PerformClick();
+                    Get<Button>(f, "butApply").PerformClick();
+                    Select(f, "treeLayer", "Common Edges");
+                    Get<Button>(f, "butApply").PerformClick();
                 }));
             Assert.Equal("IDEN|Identification", roomTagsMinor);
             Assert.Equal("A-WALL A-WALL", wallsNames);
             string[] rows = File.ReadAllLines(file);
             Assert.Contains("-2000011;0;0;A-WALL-FULL;A-WALL;4;1", rows);
+            Assert.Contains("-2009001;0;0;A-WALL-FULL;A-WALL;4;1", rows);
             Assert.Contains("-2000480;0;1;A-AREA-IDEN;A-AREA-IDEN;6;6", rows);
 
             string shown = null;
