@@ -791,6 +791,7 @@ namespace RevitToDWG
                 catch (Autodesk.AutoCAD.Runtime.Exception e)
                 {
                     string strError = e.Message;
+                    curDb.Dispose();
                     return false;
                 }
 
@@ -836,7 +837,12 @@ namespace RevitToDWG
 
                         // Layout1 of the inserted drawing is always the source. An import failure
                         // returns before anything is saved.
-                        if (!ImportLayout(ref curDb, "Layout1", dwgToBeInserted, LayoutName, scaleFactor)) return false;
+                        if (!ImportLayout(ref curDb, "Layout1", dwgToBeInserted, LayoutName, scaleFactor))
+                        {
+                            trans.Dispose();
+                            curDb.Dispose();
+                            return false;
+                        }
 
 
                         // not handled by ImportLayout
@@ -853,6 +859,8 @@ namespace RevitToDWG
                                 catch (Autodesk.AutoCAD.Runtime.Exception e)
                                 {
                                     string strError = e.Message;
+                                    trans.Dispose();
+                                    curDb.Dispose();
                                     return false;
                                 }
 
@@ -885,71 +893,71 @@ namespace RevitToDWG
                                             break;
                                         }
                                     }
-                                }
 
-                                //scale objects to match
-                                if (viewPortToBeCloned != null)
-                                {
-                                    Viewport vpt = (Viewport)(viewPortToBeCloned.Clone());
-
-                                    ObjectIdCollection objIdsVpt = new ObjectIdCollection();
-                                    objIdsVpt.Add(viewPortToBeCloned.ObjectId);
-
-                                    DBDictionary ext_curLayoutDict = (DBDictionary)trans.GetObject(curDb.LayoutDictionaryId, OpenMode.ForRead);
-
-                                    if (LayoutName.Length == 0) LayoutName = "Layout1";
-
-                                    ObjectId curLayoutDictId = ext_curLayoutDict.GetAt(LayoutName);
-                                    Layout ext_curLayout = (Layout)trans.GetObject(curLayoutDictId, OpenMode.ForRead);
-
-
-                                    ObjectId ext_curLayoutBlkId = ext_curLayout.BlockTableRecordId;
-                                    BlockTableRecord ext_curLaytouBlockTableRecord = (BlockTableRecord)trans.GetObject(ext_curLayoutBlkId, OpenMode.ForRead);
-
-                                    Matrix3d mat = Matrix3d.Scaling(scaleFactor, new Point3d(0, 0, 0));
-
-
-
-                                    IdMapping idmapOldToNew = new IdMapping();
-                                    // DuplicateRecordCloning.Ignore keeps existing records of the
-                                    // target when names collide.
-                                    ext_extDb.WblockCloneObjects(objIdsVpt, ext_curLaytouBlockTableRecord.ObjectId, idmapOldToNew, DuplicateRecordCloning.Ignore, false);
-
-                                    //scale:
-                                    foreach (ObjectId objtIdFirstNew in objIdsVpt)
+                                    //scale objects to match
+                                    if (viewPortToBeCloned != null)
                                     {
-                                        ObjectId objtIdNew = new ObjectId();
-                                        if (!idmapOldToNew.Contains(objtIdFirstNew))
-                                            continue;
-                                        objtIdNew = idmapOldToNew[objtIdFirstNew].Value;
+                                        Viewport vpt = (Viewport)(viewPortToBeCloned.Clone());
 
-                                        Entity objt = (Entity)trans.GetObject(objtIdNew, OpenMode.ForWrite);
-                                        objt.TransformBy(mat);
-                                    }
+                                        ObjectIdCollection objIdsVpt = new ObjectIdCollection();
+                                        objIdsVpt.Add(viewPortToBeCloned.ObjectId);
+
+                                        DBDictionary ext_curLayoutDict = (DBDictionary)trans.GetObject(curDb.LayoutDictionaryId, OpenMode.ForRead);
+
+                                        if (LayoutName.Length == 0) LayoutName = "Layout1";
+
+                                        ObjectId curLayoutDictId = ext_curLayoutDict.GetAt(LayoutName);
+                                        Layout ext_curLayout = (Layout)trans.GetObject(curLayoutDictId, OpenMode.ForRead);
 
 
-                                    //finally remove the first viewport of the target layout
-                                    ObjectId idVPToRemove = ObjectId.Null;
-                                    // Only the first viewport found in the target layout is
-                                    // erased, and it is removed after the clone has been added.
-                                    foreach (ObjectId objId in ext_curLaytouBlockTableRecord)
-                                    {
-                                        Entity obj = trans.GetObject(objId, OpenMode.ForWrite) as Entity;
-                                        Autodesk.AutoCAD.Runtime.RXClass oRxClass = obj.GetRXClass();
-                                        string dxfName = oRxClass.DxfName;
-                                        if (dxfName.CompareTo("VIEWPORT") == 0)
+                                        ObjectId ext_curLayoutBlkId = ext_curLayout.BlockTableRecordId;
+                                        BlockTableRecord ext_curLaytouBlockTableRecord = (BlockTableRecord)trans.GetObject(ext_curLayoutBlkId, OpenMode.ForRead);
+
+                                        Matrix3d mat = Matrix3d.Scaling(scaleFactor, new Point3d(0, 0, 0));
+
+
+
+                                        IdMapping idmapOldToNew = new IdMapping();
+                                        // DuplicateRecordCloning.Ignore keeps existing records of the
+                                        // target when names collide.
+                                        ext_extDb.WblockCloneObjects(objIdsVpt, ext_curLaytouBlockTableRecord.ObjectId, idmapOldToNew, DuplicateRecordCloning.Ignore, false);
+
+                                        //scale:
+                                        foreach (ObjectId objtIdFirstNew in objIdsVpt)
                                         {
-                                            if (idVPToRemove.IsNull)
+                                            ObjectId objtIdNew = new ObjectId();
+                                            if (!idmapOldToNew.Contains(objtIdFirstNew))
+                                                continue;
+                                            objtIdNew = idmapOldToNew[objtIdFirstNew].Value;
+
+                                            Entity objt = (Entity)trans.GetObject(objtIdNew, OpenMode.ForWrite);
+                                            objt.TransformBy(mat);
+                                        }
+
+
+                                        //finally remove the first viewport of the target layout
+                                        ObjectId idVPToRemove = ObjectId.Null;
+                                        // Only the first viewport found in the target layout is
+                                        // erased, and it is removed after the clone has been added.
+                                        foreach (ObjectId objId in ext_curLaytouBlockTableRecord)
+                                        {
+                                            Entity obj = trans.GetObject(objId, OpenMode.ForWrite) as Entity;
+                                            Autodesk.AutoCAD.Runtime.RXClass oRxClass = obj.GetRXClass();
+                                            string dxfName = oRxClass.DxfName;
+                                            if (dxfName.CompareTo("VIEWPORT") == 0)
                                             {
-                                                idVPToRemove = objId;
-                                                break;
+                                                if (idVPToRemove.IsNull)
+                                                {
+                                                    idVPToRemove = objId;
+                                                    break;
+                                                }
                                             }
                                         }
-                                    }
-                                    if (!idVPToRemove.IsNull)
-                                    {
-                                        Entity entVP = trans.GetObject(idVPToRemove, OpenMode.ForWrite) as Entity;
-                                        entVP.Erase();
+                                        if (!idVPToRemove.IsNull)
+                                        {
+                                            Entity entVP = trans.GetObject(idVPToRemove, OpenMode.ForWrite) as Entity;
+                                            entVP.Erase();
+                                        }
                                     }
                                 }
                             }
@@ -991,10 +999,11 @@ namespace RevitToDWG
                             }
 
                             // the paperspace viewport object is the largest one that covers
-                            // this layout. There exists only one of these per layout
+                            // this layout. There exists only one of these per layout; a new
+                            // named layout has none (its viewports are left out on import).
                             Extents3d extMax = new Extents3d();
 
-                            Viewport vptPaperspace = trans.GetObject(curDb.PaperSpaceVportId, OpenMode.ForWrite) as Viewport;
+                            Viewport vptPaperspace = curDb.PaperSpaceVportId.IsNull ? null : trans.GetObject(curDb.PaperSpaceVportId, OpenMode.ForWrite) as Viewport;
                             if (vptPaperspace != null)
                             {
 
@@ -1112,6 +1121,7 @@ namespace RevitToDWG
             catch (Autodesk.AutoCAD.Runtime.Exception e)
             {
                 string strError = e.Message;
+                curDb.Dispose();
                 return false;
             }
 
@@ -1206,9 +1216,9 @@ namespace RevitToDWG
 
                                 // create a new BlockTableRecord (Paperspace)
                                 acBlkTblRec = new BlockTableRecord();
-                                // The new paper-space block is named from the source drawing's
+                                // The new paper-space block is named from the target drawing's
                                 // layout count minus one.
-                                int layouts = layoutDict.Count - 1;
+                                int layouts = acLayoutDict.Count - 1;
                                 acBlkTblRec.Name = "*Paper_Space" + layouts;
                                 acBlkTbl.Add(acBlkTblRec);
                                 acTr.AddNewlyCreatedDBObject(acBlkTblRec, true);
@@ -1219,8 +1229,8 @@ namespace RevitToDWG
 
                                 // create a new Layout
                                 newLayout = new Layout();
-                                // The new layout takes the source layout's name, not targetLayout.
-                                newLayout.LayoutName = layoutName;
+                                // The new layout takes targetLayout, or without one the source layout's name.
+                                newLayout.LayoutName = targetLayout.Length > 0 ? targetLayout : layoutName;
                                 newLayout.AddToLayoutDictionary(acCurDb, acBlkTblRec.ObjectId);
                                 acTr.AddNewlyCreatedDBObject(newLayout, true);
 

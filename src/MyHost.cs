@@ -48,8 +48,9 @@ namespace RevitToDWG
 
             // Search in AutoCAD's support path
             string acadPath = Environment.GetEnvironmentVariable("ACAD");
-            // If ACAD is unset the test becomes "\name", a path from the current drive root.
-            if (File.Exists(acadPath + "\\" + fileName))
+            // Skipped when ACAD is unset, as the test would become "\name", a path from the
+            // current drive root.
+            if (!string.IsNullOrEmpty(acadPath) && File.Exists(acadPath + "\\" + fileName))
             {
                 return acadPath + "\\" + fileName;
             }
@@ -58,8 +59,10 @@ namespace RevitToDWG
             string[] searchPaths = Environment.GetEnvironmentVariable("Path").Split(';');
             foreach (string s in searchPaths)
             {
-                // GetFullPath throws on an entry with invalid path characters, which ends the
-                // whole search instead of skipping that entry.
+                // GetFullPath throws on an entry with invalid path characters (such as quotes),
+                // so that entry is skipped.
+                if (s.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
+                    continue;
                 string fullPath = Path.GetFullPath(s + "\\" + fileName);
                 if (File.Exists(fullPath))
                 {
@@ -214,11 +217,7 @@ namespace RevitToDWG
             get { return base.Program; }
         }
 
-        /// <summary>
-        /// Declared virtual rather than override, so it does not replace the base member and is
-        /// only used when called through this type.
-        /// </summary>
-        public virtual string MachineRegistryProductRootKey
+        public override string MachineRegistryProductRootKey
         {
             get
             {

@@ -117,12 +117,14 @@ namespace RevitToDWG
 					// A built-in id of -1 marks a parameter that is not built in.
 					if (((int)builtInParameter == -1) && (!par.IsShared))
 						continue;
-					parameterSetAll.Insert(par);
 				}
+				parameterSetAll.Insert(par);
 			}
 
 			// Get type parameters.
 
+			// Without a type parameter the type set stays empty.
+			parameterSet = new ParameterSet();
 			Parameter mPar = taggedElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM);
 			if ((mPar != null) && (mPar.HasValue) && (mPar.StorageType == StorageType.ElementId))
 			{
@@ -585,7 +587,7 @@ namespace RevitToDWG
 							// The text must hold val1 and, from the end of val1 onward, val2. The
 							// first unassigned attribute that satisfies this takes the tag
 							// nattName.
-							if (!(textString.Substring(mindex + val1.Length - 1).Contains(val2)))
+							if (!(textString.Substring(mindex + val1.Length).Contains(val2)))
 							{
 								attIndex++;
 								continue;
@@ -839,8 +841,6 @@ namespace RevitToDWG
 					{
 						factor = 1.0;
 					}
-
-					factor = 1.0 / 12.0;
 
 					break;
 

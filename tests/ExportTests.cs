@@ -52,9 +52,10 @@ namespace RevitToDWG.Tests
         }
 
         /// <summary>
-        /// Sets AIA to use a template drawing in ConfigSettings.csv, as the General tab does.
+        /// Sets AIA to use a template drawing and sheet layout in ConfigSettings.csv, as the General
+        /// tab does.
         /// </summary>
-        private static void UseTemplate(string data, string template)
+        private static void UseTemplate(string data, string template, string layout = "")
         {
             string path = Path.Combine(data, "Configurations", "ConfigSettings.csv");
             string[] lines = File.ReadAllLines(path);
@@ -65,6 +66,7 @@ namespace RevitToDWG.Tests
                 if (row[0] != "AIA") continue;
                 row[header.IndexOf("bDoTemplateDWG")] = "True";
                 row[header.IndexOf("pathTemplateDrawing")] = template;
+                row[header.IndexOf("LayoutName")] = layout;
                 lines[i] = string.Join(";", row);
             }
             File.WriteAllLines(path, lines);
@@ -102,6 +104,30 @@ namespace RevitToDWG.Tests
                         if (pl != null && pl.Layer == "Walls") walls++;
                     }
                     Assert.Equal(5, walls);
+                }
+            }
+        }
+
+        /// <summary>
+        /// J1: the sheet A101 merged into the template under a layout name the template lacks
+        /// gets a new layout of that name (not Layout1).
+        /// </summary>
+        [Fact]
+        public void SheetIsMergedIntoANewNamedLayout()
+        {
+            string export;
+            string data = Seeded(out export);
+            UseTemplate(data, "Template.dwg", "Sheet X");
+            Export("A101", null, d => TestHost.Click(d, "butExport"), d => d.Close());
+
+            Assert.Empty(TestHost.Messages);
+            using (Database db = new Database(false, true))
+            {
+                db.ReadDwgFile(Path.Combine(export, "A101 - A101.dwg"), FileShare.Read, true, "");
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    DBDictionary layouts = (DBDictionary)tr.GetObject(db.LayoutDictionaryId, OpenMode.ForRead);
+                    Assert.True(layouts.Contains("Sheet X") && !layouts.Contains("Layout1"), "layout not named as asked");
                 }
             }
         }

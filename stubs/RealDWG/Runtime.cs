@@ -70,6 +70,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual ModelerFlavor ModelerFlavor => default(ModelerFlavor);
         public virtual string Product => "RealDWG";
         public virtual string Program => "RealDWG";
+        public virtual string MachineRegistryProductRootKey => "";
         public virtual string UserRegistryProductRootKey => "";
     }
 }
