@@ -81,6 +81,8 @@ namespace RevitToDWG
          {
             string resource = "L_STD_LIST_COL_"+Enum.GetName( typeof( cols ), col );
             dataGridView.Columns[(int)col].HeaderText = ReviToDWG_App.rm.GetString( resource, ReviToDWG_App.curCulture );
+            // The columns exist only now, so they are made not sortable here.
+            dataGridView.Columns[(int)col].SortMode = DataGridViewColumnSortMode.NotSortable;
          }
          int ind = 0;
          foreach ( DataRow dr in dt.Rows )
@@ -110,6 +112,8 @@ namespace RevitToDWG
 
       private void ContextListValuesDlg_KeyPress(object sender, KeyPressEventArgs e)
       {
+         // An empty list under Mono has no current cell, so there is no column to filter by.
+         if ( dataGridView.CurrentCell == null ) return;
          cols col = (cols)dataGridView.CurrentCell.ColumnIndex;
          switch ( col )
          {

@@ -171,7 +171,10 @@ namespace RevitToDWG
                }
             }
             
+            // A second read (a reload) starts from empty lookups as the first does.
             this.componentRows.Clear();
+            this.componentValuesTable.Clear();
+            this.componentMappingTable.Clear();
             int index = 0;
             foreach (DataRow row in this.dt.Rows)
             {
@@ -182,9 +185,9 @@ namespace RevitToDWG
                 index++;
 
                 string valuesSettingAsText = row[Enum.GetName(typeof(cols), cols.Values)].ToString();
-                // Enum.Parse throws on an empty or unknown Values cell, unlike
-                // LayerStandardComponent.getValues, which falls back to Any.
-                values valuesSetting = (values)Enum.Parse(typeof(values), valuesSettingAsText);
+                // An empty Values cell is Any, as in LayerStandardComponent.getValues; Enum.Parse
+                // throws on an unknown one.
+                values valuesSetting = valuesSettingAsText.Length > 0 ? (values)Enum.Parse(typeof(values), valuesSettingAsText) : values.Any;
                 string componentValuesFile = this.dir + component + ".csv";
                 DataTable rowDataTable;
                 switch (valuesSetting)
@@ -194,9 +197,6 @@ namespace RevitToDWG
                     case values.ContextList:
                         if (Utils.fileExists(componentValuesFile) && Utils.CreateTableFromCSV(componentValuesFile, out rowDataTable))
                         {
-                            // read does not clear componentValuesTable or componentMappingTable,
-                            // so calling read a second time on the same instance throws on Add for
-                            // any component already loaded.
                             this.componentValuesTable.Add(component, rowDataTable);
                         }
                         else
@@ -600,9 +600,9 @@ namespace RevitToDWG
         public string getCorrectLayerName(string tempLayerName)
         {
             string delimiter = getDelimiter();
-            // The length check below can never succeed for a non-empty delimiter, because an empty
-            // string does not end with one; it only applies when the delimiter is empty.
-            if ( tempLayerName.EndsWith( delimiter) )
+            // An empty delimiter ends every string and is never added back, so there is nothing
+            // to strip; the length check below can then never succeed.
+            if ( delimiter.Length > 0 && tempLayerName.EndsWith( delimiter) )
             {
                 if ( tempLayerName.Length == 0)
                 {

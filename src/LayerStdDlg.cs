@@ -53,7 +53,7 @@ namespace RevitToDWG
 
             // When no standard is passed, the dialog always works in create mode on a new empty
             // standard.
-            layerStandard = ((lst == null) && create) ? new LayerStandard() : lst;
+            layerStandard = (lst == null) ? new LayerStandard() : lst;
             this.create = create || lst == null;
 
             contextList = LayerStandard.getContextList();
@@ -840,8 +840,9 @@ namespace RevitToDWG
                             {
                                 String msg = ReviToDWG_App.rm.GetString("CONTEXT_NOT_ALLOW", ReviToDWG_App.curCulture);
                                 MessageBox.Show(msg);
-                                String stringPath = "L_STD_VALUE_" + sType.ToString();
-                                comboBox.Text = ReviToDWG_App.rm.GetString(stringPath, ReviToDWG_App.curCulture);
+                                // The choice goes back to the cell's committed value, the one the
+                                // buttons of the row still follow.
+                                comboBox.SelectedItem = dgc.Value;
                             }
                             else
                             {
@@ -967,7 +968,8 @@ namespace RevitToDWG
         private void showValidValuesDlg(DataGridView v)
         {
             DataGridViewRow dgr = dgv.Rows[v.CurrentRow.Index];
-            if (dgr != null && dgr.Cells[0] != null && dgr.Cells[1] != null)
+            // As for the mappings, the component name and length cells must be filled.
+            if (dgr != null && dgr.Cells[0] != null && dgr.Cells[0].Value != null && dgr.Cells[1] != null && dgr.Cells[1].Value != null)
             {
                 var compName = dgr.Cells[0].Value.ToString();
                 int length = int.Parse(dgr.Cells[1].Value.ToString());
@@ -1053,9 +1055,10 @@ namespace RevitToDWG
         private void dlg_KeyPress(object sender, KeyPressEventArgs e)
         {
             // KeyPreview is on, so keys typed into the grid's editing control reach the form
-            // first. They are filtered according to the column of the current cell; without one
-            // (an empty grid under Mono) there is nothing to filter by.
-            if (dgv.CurrentCell == null) return;
+            // first. They are filtered according to the column of the current cell, and only while
+            // the grid has the focus: the name and structural boxes take any key. Without a
+            // current cell (an empty grid under Mono) there is nothing to filter by.
+            if (dgv.CurrentCell == null || !dgv.ContainsFocus) return;
             switch ((dlgcols)dgv.CurrentCell.ColumnIndex)
             {
                 case dlgcols.Delimiter:

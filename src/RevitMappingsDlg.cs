@@ -153,9 +153,10 @@ namespace RevitToDWG
         private void dgvRevitElements_SelectionChanged(object sender, EventArgs e)
         {
             // A cleared selection (dgvLayerStd_SelectionChanged clears it) selects no value, so the
-            // value just clicked stays selected. CurrentRow is assumed to exist otherwise.
+            // value just clicked stays selected. CurrentRow is assumed to exist otherwise; while
+            // fillInRevitElements adds a row its text is not set yet and reads as empty.
             if (dgvRevitElements.SelectedCells.Count == 0) return;
-            string revit = dgvRevitElements.CurrentRow.Cells[1].Value.ToString();
+            string revit = Convert.ToString(dgvRevitElements.CurrentRow.Cells[1].Value);
             string layerStd;
             if (mappingsDict.TryGetValue(revit, out layerStd) && layerStd != null)
             {
@@ -267,10 +268,16 @@ namespace RevitToDWG
                         }
                         else
                         {
-                            // also remove existing layer standard value...
+                            // also remove existing layer standard value, its count and its row's colour...
                             mappingsDict.Remove(revit);
-                            // ...and add the current layer standard value
+                            layerStdMappingCountDict[value]--;
+                            foreach (DataGridViewRow row in dgvLayerStd.Rows)
+                                if (value.Equals(row.Cells[0].Value)) setColorForLayerStdRow(row, value);
+                            // ...and add the current layer standard value and its count
                             mappingsDict.Add(revit, layerStd);
+                            int count = 0;
+                            layerStdMappingCountDict.TryGetValue(layerStd, out count);
+                            layerStdMappingCountDict[layerStd] = count + 1;
                         }
 
                     }
@@ -300,8 +307,8 @@ namespace RevitToDWG
             }
             setColorsForRevitRow(dgvRow, layerStd);
 
-            // Only the selected standard row is recoloured; a row whose count changed for another
-            // value keeps its old colour.
+            // The selected standard row is recoloured here; a value the item was moved from has
+            // been recoloured above.
             setColorForLayerStdRow(dgvLayerStd.CurrentRow, layerStd);
         }
 

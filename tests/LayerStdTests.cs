@@ -16,17 +16,21 @@ namespace RevitToDWG.Tests
     public class LayerStdTests
     {
         /// <summary>
-        /// A standard made by New (as ExpConfig opens it) and saved is read back equal, and again
-        /// after ExpConfig's Edit has opened and saved it unchanged.
+        /// A standard made by New (as ExpConfig opens it) and saved is read back equal, also by a
+        /// second read and with User's Values cell emptied (Any), and again after ExpConfig's Edit
+        /// has opened and saved it unchanged.
         /// </summary>
         [Fact]
         public void NewStandardIsReadBackEqual()
         {
             string baseDir = Start();
             MakeStandard(null);
+            string file = Path.Combine(baseDir, "LayerStandards", "TST.csv");
+            File.WriteAllText(file, File.ReadAllText(file).Replace(";Any;", ";;"));
             for (int edit = 0; edit < 2; edit++)
             {
                 LayerStandard ls = Read();
+                ls.read();
                 // name, values, fixed size, omittable, automatic, structural
                 Assert.Equal("Disc,Constant,False,False,False,False|Major,FixedList,True,False,True,True|Minor,ContextList,True,True,False,False|User,Any,False,False,False,False",
                     string.Join("|", ls.Select(c => string.Join(",", c.getComponentName(), c.getValues(), c.isFixedSize(), c.isOmittable(), c.isAutomatic(), c.isStructural()))));
@@ -153,6 +157,52 @@ namespace RevitToDWG.Tests
             Assert.Contains(File.ReadAllLines(Path.Combine(baseDir, "Configurations", "AIA", "LayerAssignments.csv")), l => l.StartsWith("-2000011;0;0;A-WALL-FULL;"));
         }
 
+        /// <summary>
+        /// In a new standard's editor: the values button of a row without name or length opens
+        /// nothing, the name box takes letters while the current cell is a length, and ContextList
+        /// on the first row is refused and the row keeps its type.
+        /// </summary>
+        [Fact]
+        public void EditorRefusesOnlyWhatItMust()
+        {
+            Start();
+            LayerStdDlg dlg = null;
+            string name = null;
+            object type = null;
+            TestHost.Drive(() => { using (dlg = new LayerStdDlg(null, true)) dlg.ShowDialog(); }, TestHost.Steps(f =>
+            {
+                DataGridView g = Get<DataGridView>(dlg, "dgv");
+                g.Rows.Add();
+                Pick(g, 0, 7, L("L_STD_VALUE_FixedList"));
+                Click(g, 0, 8);
+                g.CurrentCell = g.Rows[0].Cells[1];
+                TextBox box = Get<TextBox>(dlg, "textBoxLayerStd");
+                box.Focus();
+                foreach (char ch in "A1")
+                    Raise(box, "WndProc", Message.Create(box.Handle, 0x0102, (IntPtr)ch, IntPtr.Zero));
+                name = box.Text;
+                dlg.BeginInvoke(new Action(() => Pick(g, 0, 7, L("L_STD_VALUE_ContextList"))));
+            }, f =>
+            {
+                type = Get<DataGridView>(dlg, "dgv").Rows[0].Cells[7].Value;
+                f.Close();
+            }));
+            Assert.Equal("A1", name);
+            Assert.Equal(new[] { L("CONTEXT_NOT_ALLOW") }, TestHost.Messages);
+            Assert.Equal(L("L_STD_VALUE_FixedList"), type);
+        }
+
+        /// <summary>
+        /// A fixed-size component without a delimiter, not the last, keeps its whole value.
+        /// </summary>
+        [Fact]
+        public void FixedComponentWithoutDelimiterKeepsItsValue()
+        {
+            Start();
+            MakeStandard(g => { TypeIn(g, 0, 3, ""); g.Rows[0].Cells[2].Value = true; });
+            Assert.Equal("A", Read().getComponent("Disc").getCorrectLayerName("A"));
+        }
+
         private static T Get<T>(object o, string name)
         {
             return TestHost.Get<T>(o, name);
@@ -248,8 +298,9 @@ namespace RevitToDWG.Tests
         /// <summary>
         /// Makes the standard TST in LayerStdDlg opened as by ExpConfig's New: Disc (Constant A),
         /// Major (fixed FixedList, automatic, WALL mapped to Walls), Minor (fixed omittable
-        /// ContextList WALL/FULL), User (Any); Major is structural WALL / non-structural DOOR before
-        /// User's length is edited; then bad(grid) and Save.
+        /// ContextList WALL/FULL, a key typed into its empty list first), User (Any); Major is
+        /// structural WALL / non-structural DOOR before User's length is edited; then bad(grid) and
+        /// Save.
         /// </summary>
         private static void MakeStandard(Action<DataGridView> bad)
         {
@@ -297,7 +348,9 @@ namespace RevitToDWG.Tests
                 Get<Button>(v, "butSave").PerformClick();
                 Click(g, 2, 8);
                 v = TestHost.FormsOf<ContextListValuesDlg>().Last();
-                Get<DataGridView>(v, "dataGridView").Rows.Add("WALL", "FULL", "Full height");
+                DataGridView list = Get<DataGridView>(v, "dataGridView");
+                Raise(list, "WndProc", Message.Create(list.Handle, 0x0102, (IntPtr)'x', IntPtr.Zero));
+                list.Rows.Add("WALL", "FULL", "Full height");
                 Get<Button>(v, "butSave").PerformClick();
                 ComboBox sc = Get<ComboBox>(dlg, "comboBoxStructural");
                 sc.SelectedIndex = sc.Items.IndexOf("Major");
