@@ -256,7 +256,10 @@ namespace RevitToDWG
             // passed in that case.
             if (System.IO.File.Exists(csvFileNameExp)) System.IO.File.Copy(csvFileTransfer, csvFileNameExp, true);
             else System.IO.File.Copy(csvFileTransfer, csvFileNameExp);
-            // now do the rest
+            // now do the rest, the subfolders first so each file's target folder exists
+            foreach (string dirPath in System.IO.Directory.GetDirectories(destPath, "*",
+            System.IO.SearchOption.AllDirectories))
+                System.IO.Directory.CreateDirectory(dirPath.Replace(destPath, path));
             foreach (string dirPath in System.IO.Directory.GetFiles(destPath, "*.*",
             System.IO.SearchOption.AllDirectories))
                 System.IO.File.Copy(dirPath, dirPath.Replace(destPath, path), true);
@@ -384,7 +387,10 @@ namespace RevitToDWG
                 // The check here is on the local file, which is the overwrite target on import.
                 if (System.IO.File.Exists(csvFileTransfer)) System.IO.File.Copy(csvFileNameExp, csvFileTransfer, true);
                 else System.IO.File.Copy(csvFileNameExp, csvFileTransfer);
-                // now do the rest
+                // now do the rest, the subfolders first so each file's target folder exists
+                foreach (string dirPath in System.IO.Directory.GetDirectories(path, "*",
+                System.IO.SearchOption.AllDirectories))
+                    System.IO.Directory.CreateDirectory(dirPath.Replace(path, destPath));
                 foreach (string dirPath in System.IO.Directory.GetFiles(path, "*.*",
                 System.IO.SearchOption.AllDirectories))
                     System.IO.File.Copy(dirPath, dirPath.Replace(path, destPath), true);

@@ -259,20 +259,31 @@ namespace RevitToDWG.Tests
 
         /// <summary>
         /// A first export or import, where the other side has no such layer standard, asks nothing
-        /// and carries the layer standard (it asked OVERWRITE_LST_EXP / _IMP, and a No left it behind).
+        /// and carries the layer standard (it asked OVERWRITE_LST_EXP / _IMP, and a No left it behind)
+        /// with the files of its subfolders (their folders were not made, and the copy threw).
         /// </summary>
         [Fact]
         public void FirstExchangeAsksNothingAndCarriesTheLayerStandard()
         {
             string data;
             string other = TwoDataDirs(out data);
+            Directory.CreateDirectory(Path.Combine(other, "LayerStandards", "OtherLS", "Sub"));
+            File.WriteAllText(Path.Combine(other, "LayerStandards", "OtherLS", "Sub", "Extra.csv"), "");
             RunExchange(other, f => { }, text => DialogResult.No,
-                f => { Select(f, "listBox1", "AIA"); TestHost.Click(f, "butExp"); },
+                f =>
+                {
+                    Directory.CreateDirectory(Path.Combine(data, "LayerStandards", "AIA", "Sub"));
+                    File.WriteAllText(Path.Combine(data, "LayerStandards", "AIA", "Sub", "Extra.csv"), "");
+                    Select(f, "listBox1", "AIA");
+                    TestHost.Click(f, "butExp");
+                },
                 f => { Select(f, "listBox2", "Other"); TestHost.Click(f, "butImp"); });
 
             Assert.Empty(TestHost.Messages);
             AssertFile(true, other, "LayerStandards", "AIA", "Major.csv");
             AssertFile(true, data, "LayerStandards", "OtherLS", "Major.csv");
+            AssertFile(true, other, "LayerStandards", "AIA", "Sub", "Extra.csv");
+            AssertFile(true, data, "LayerStandards", "OtherLS", "Sub", "Extra.csv");
         }
 
         /// <summary>
