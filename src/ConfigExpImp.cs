@@ -85,12 +85,16 @@ namespace RevitToDWG
             dlg.ShowNewFolderButton = false;
             dlgRes = dlg.ShowDialog();
 
-            // Both lists, and so export and import, stay disabled until a folder other than the
-            // current one has been read successfully.
+            // Both lists, and so export, import, delete and rename, stay disabled until a folder
+            // other than the current one has been read successfully (a refused folder is stored
+            // in expPath while the table and lists are still the old folder's).
             this.listBox1.Enabled = false;
             this.listBox2.Enabled = false;
             this.butExp.Enabled = false;
             this.butImp.Enabled = false;
+            this.butDelCfg.Enabled = false;
+            this.butRename.Enabled = false;
+            this.textNewConfName.Enabled = false;
 
             // don't want to export to the current directory
             if (dlgRes == DialogResult.OK && dlg.SelectedPath.CompareTo(this.curAppdataPath) != 0)

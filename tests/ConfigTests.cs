@@ -306,8 +306,10 @@ namespace RevitToDWG.Tests
 
         /// <summary>
         /// A refused folder leaves nothing to export to (Export stayed enabled and copied AIA
-        /// there); a configuration renamed on the other side is the one then deleted (the old name
-        /// was asked for and not found); after a delete no second one is offered.
+        /// there) and nothing to delete in (Delete stayed enabled, removed the selected name's
+        /// folder there and wrote the old folder's table into it); a configuration renamed on the
+        /// other side is the one then deleted (the old name was asked for and not found); after a
+        /// delete no second one is offered.
         /// </summary>
         [Fact]
         public void RefusedFolderRenameAndDeleteKeepTheDialogWorking()
@@ -316,10 +318,17 @@ namespace RevitToDWG.Tests
             string other = TwoDataDirs(out data);
             string refused = Path.Combine(TestHost.NewDir(), "exchange");
             Directory.CreateDirectory(refused);
+            string bad = Path.Combine(TestHost.NewDir(), "RevitToDWG");
+            Directory.CreateDirectory(Path.Combine(bad, "Configurations", "Other"));
+            File.WriteAllText(Path.Combine(bad, "Configurations", "Other", "Keep.csv"), "");
             bool secondDelete = true;
             List<Action<Form>> steps = new List<Action<Form>> { f => Select(f, "listBox1", "AIA") };
             steps.AddRange(PickFolder(refused));
             steps.Add(f => TestHost.Click(f, "butExp"));
+            steps.AddRange(PickFolder(other));
+            steps.Add(f => Select(f, "listBox2", "Other"));
+            steps.AddRange(PickFolder(bad));
+            steps.Add(f => TestHost.Click(f, "butDelCfg"));
             steps.AddRange(PickFolder(other));
             steps.Add(f => { Select(f, "listBox2", "Other"); TestHost.Get<TextBox>(f, "textNewConfName").Text = "ExtRenamed"; TestHost.Click(f, "butRename"); });
             steps.Add(f => TestHost.Click(f, "butDelCfg"));
@@ -327,6 +336,8 @@ namespace RevitToDWG.Tests
             RunExchange(other, f => { }, null, steps.ToArray());
 
             Assert.Empty(Directory.GetFileSystemEntries(refused));
+            Assert.Equal(new[] { "Other" }, Directory.GetFileSystemEntries(Path.Combine(bad, "Configurations")).Select(Path.GetFileName));
+            AssertFile(true, bad, "Configurations", "Other", "Keep.csv");
             Assert.Empty(CsvNames(other));
             Assert.False(Directory.Exists(Path.Combine(other, "Configurations", "ExtRenamed")));
             Assert.False(secondDelete);
