@@ -49,13 +49,12 @@ namespace RevitToDWG
 
             var directoryPath = Directory.GetDirectories(path, "*",
                                          SearchOption.AllDirectories);
-            foreach (var aDir in directoryPath)
+            // Longest paths first, so each folder is deleted after its subfolders (Directory.Delete
+            // without recursion fails on a non-empty folder, and GetDirectories lists parents first).
+            foreach (var aDir in directoryPath.OrderByDescending(d => d.Length))
             {
                 try
                 {
-                    // Directory.Delete without recursion fails on a non-empty folder.
-                    // GetDirectories lists parents before their children, so a nested tree makes
-                    // this return false partway.
                     Directory.Delete(aDir);
                 }
                 catch { bSuccess = false; }

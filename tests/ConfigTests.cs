@@ -287,20 +287,24 @@ namespace RevitToDWG.Tests
         }
 
         /// <summary>
-        /// After a delete on the other side, the next selection counts: selecting a local
-        /// configuration enables its export (the delete left a flag set that swallowed it).
+        /// A configuration folder with nested subfolders is deleted whole (the parents were tried
+        /// before their children, and the delete failed). After a delete on the other side, the
+        /// next selection counts: selecting a local configuration enables its export (the delete
+        /// left a flag set that swallowed it).
         /// </summary>
         [Fact]
         public void SelectionAfterDeleteOnTheOtherSideCounts()
         {
             string data;
             string other = TwoDataDirs(out data);
+            Directory.CreateDirectory(Path.Combine(other, "Configurations", "Other", "Sub", "Nested"));
             bool exportable = false;
             RunExchange(other, f => { }, null,
                 f => { Select(f, "listBox2", "Other"); TestHost.Click(f, "butDelCfg"); },
                 f => { Select(f, "listBox1", "AIA"); exportable = TestHost.Get<Button>(f, "butExp").Enabled; });
 
             Assert.Empty(CsvNames(other));
+            Assert.False(Directory.Exists(Path.Combine(other, "Configurations", "Other")));
             Assert.True(exportable);
         }
 
