@@ -114,13 +114,19 @@ namespace RevitToDWG
             bool bHasAccess = true;
             try
             {
-                // Only checks that the ACL can be read. That is used here as the write permission
-                // test. When the check is off, a path without it still passes and only
-                // bHasWritePermission is false.
+                // A file is made in the folder and removed on close, as an ACL that can be read
+                // says nothing of writing. When the check is off, a path without write access
+                // still passes and only bHasWritePermission is false.
+                File.Create(Path.Combine(newPath, Path.GetRandomFileName()), 1, FileOptions.DeleteOnClose).Close();
                 DirectorySecurity dirSec = Directory.GetAccessControl(newPath);
             }
             catch (UnauthorizedAccessException)
             {
+                bHasAccess = false;
+            }
+            catch (IOException)
+            {
+                // e.g. a read-only medium: the file could not be made either.
                 bHasAccess = false;
             }
             catch (PlatformNotSupportedException)
