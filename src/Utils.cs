@@ -975,12 +975,12 @@ namespace RevitToDWG
                     }
                     else
                     {
-                        // The delimiter is written here, so the component that follows must not
-                        // add it again. The search result pos is taken as found. If it is -1, idx
-                        // moves back by one.
+                        // The delimiter is written here, and the read position moves past the
+                        // delimiter in name, so the component that follows starts after it. The
+                        // search result pos is taken as found.
                         retName += lsc.getDelimiter();
                         pos = name.Substring(idx).IndexOf(lsc.getDelimiter());
-                        idx += pos;
+                        idx += pos + lsc.getDelimiter().Length;
                     }
                 } 
                 else
