@@ -178,7 +178,11 @@ namespace RevitToDWG
                 return;
             }
 
-            if (!ConfigManager.CopyDirectoriesAndFiles(destPath, path)) Utils.MsgFormatString("COPY_FAILED", path);
+            if (!ConfigManager.CopyDirectoriesAndFiles(destPath, path))
+            {
+                Utils.MsgFormatString("COPY_FAILED", path);
+                return;
+            }
 
             // add new info into listExpCfgs
             if (!listExpCfgs.Contains(cfgname))
@@ -216,14 +220,18 @@ namespace RevitToDWG
                 else
                 {
                     // Without a row from the local table the configuration cannot be listed in the
-                    // target CSV. The folder just copied is removed again so the folder and CSV
-                    // stay in step.
+                    // target CSV. The folder just copied and the names just added are removed
+                    // again so the folder, lists and CSV stay in step, and nothing more is copied.
                     if (!Utils.removeDirectory(path))
                     {
                         Utils.MsgFormatString("REMOVE_CONF_PROBLEM", cfgname);
                         return;
                     }
+                    listExpCfgs.RemoveAt(listExpCfgs.Count - 1);
+                    listExpLstds.RemoveAt(listExpLstds.Count - 1);
+                    refreshListBoxes(false, true);
                     Utils.MsgFormatString("CONF_ADD_PROBLEM", cfgname);
+                    return;
                 }
             }
 
@@ -348,7 +356,12 @@ namespace RevitToDWG
                             Utils.MsgFormatString("REMOVE_CONF_PROBLEM", cfgname);
                             return;
                         }
+                        // The names just added go too, and nothing counts as changed.
+                        listCurCfgs.RemoveAt(listCurCfgs.Count - 1);
+                        listCurLstds.RemoveAt(listCurLstds.Count - 1);
+                        refreshListBoxes(true, false);
                         Utils.MsgFormatString("CONF_ADD_PROBLEM", cfgname);
+                        return;
                     }
                 }
 

@@ -355,7 +355,8 @@ namespace RevitToDWG
 
             // Without a template, the new configuration takes the layer standard of the
             // configuration that is current at this moment, or "-" if there is none.
-            LayerStandard curStandard = ReviToDWG_App.configManager.getCurrentLayerStandard();
+            // (asked only when one is current: getCurrentLayerStandard reports a missing one)
+            LayerStandard curStandard = ReviToDWG_App.configManager.GetCurSetting() == null ? null : ReviToDWG_App.configManager.getCurrentLayerStandard();
             string lsn = "-";
             if (curStandard != null) {
                 lsn = curStandard.getName();

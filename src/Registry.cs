@@ -54,6 +54,8 @@ namespace RevitToDWG
                 {
                     string baseDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\Autodesk\\Revit\\RevitToDWG";
 
+                    // The read-only key of an old setting is closed before the writable one is made.
+                    if (this.regKey != null) this.regKey.Close();
                     this.regKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(RegBaseKey);
 
                     if (this.regKey == null)
