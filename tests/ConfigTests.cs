@@ -66,8 +66,9 @@ namespace RevitToDWG.Tests
         /// <summary>
         /// J2: a configuration made each way through ExpConfigCreate, with no current configuration,
         /// is found by a new start right after it was made and has all of a configuration's files;
-        /// from a setup it takes the setup's layers, as a copy the source's settings; only the
-        /// activated one becomes current and is selected in the export dialog.
+        /// from a setup it takes the setup's layers, as a copy the source's settings, also into a
+        /// folder of that name left from before (the copy threw on its file); only the activated
+        /// one becomes current and is selected in the export dialog.
         /// </summary>
         [Fact]
         public void NewConfigurationOfEachWayIsKeptWithItsFiles()
@@ -82,7 +83,8 @@ namespace RevitToDWG.Tests
                 if (more) TestHost.Click(f, "butNewConfig");
                 else f.Close();
             };
-            RunExportDlg(f => TestHost.Click(f, "butNewConfig"),
+            string left = Path.Combine(data, "Configurations", "CopyCfg");
+            RunExportDlg(f => { Directory.CreateDirectory(left); File.WriteAllText(Path.Combine(left, ConfigSettings.LAYERASSIGNMENTFILE), ""); TestHost.Click(f, "butNewConfig"); },
                 Create("CopyCfg", "radioFromCurrent", "AIA", false), check("CopyCfg", true),
                 Create("EmptyCfg", "radioNewEmpty", null, false), check("EmptyCfg", true),
                 Create("FromSetup", "radioFrmExportSetting", "Setup AIA", true), check("FromSetup", false));
@@ -93,6 +95,7 @@ namespace RevitToDWG.Tests
                 foreach (string file in Directory.GetFiles(Path.Combine(configs, "AIA")))
                     AssertFile(true, configs, name, Path.GetFileName(file));
             Assert.Contains("A-WALL", File.ReadAllText(Path.Combine(configs, "FromSetup", ConfigSettings.LAYERASSIGNMENTFILE)));
+            Assert.Equal(File.ReadAllText(Path.Combine(configs, "AIA", ConfigSettings.LAYERASSIGNMENTFILE)), File.ReadAllText(Path.Combine(left, ConfigSettings.LAYERASSIGNMENTFILE)));
             ConfigManager cm = new ConfigManager();
             cm.readConfigSettings();
             Assert.Equal(cm.get("AIA").getLayerSpace(), cm.get("CopyCfg").getLayerSpace());
