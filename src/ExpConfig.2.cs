@@ -1063,7 +1063,9 @@ namespace RevitToDWG
                     break;
                 }
 
-                int tID = cat.Id.IntegerValue;
+                // The branch follows the requested tag category, as the collector above does: the
+                // title blocks read for material tags are not material tags themselves.
+                int tID = catTag.Id.IntegerValue;
 
                 if (tID == (int)BuiltInCategory.OST_RoomTags)
                 {

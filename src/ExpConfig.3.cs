@@ -265,9 +265,9 @@ namespace RevitToDWG
                 }
             }
 
-            // Both flags follow only this node's bModified, so the result can be false even if
-            // another node was edited earlier.
-            butApply.Enabled = bDtSymbolLayersMod = info.bModified;
+            // A change of this node sets both flags; an unchanged node leaves pending edits of
+            // other nodes recorded.
+            if (info.bModified) butApply.Enabled = bDtSymbolLayersMod = true;
         }
 
         private void butAddSymbAssignment_Click(object sender, EventArgs e)

@@ -440,7 +440,8 @@ namespace RevitToDWG
         lstLstStr,
         (radioDoor.Checked == false) ? dtWinPars : dtDoorPars,
         ref unsusedParameterAttAssignments ) ) {
-        // An early return here leaves bInInit true until a caller resets it.
+        // The caller's bInInit comes back here too, so the tab's change handlers keep working.
+        bInInit = bLocalInInit;
         return;
       }
 

@@ -440,7 +440,8 @@ namespace RevitToDWG
                     }
                 }
 
-                if (!layerInfo.bLayerAssigned)
+                // A category type node has no layer info to mark.
+                if (layerInfo != null && !layerInfo.bLayerAssigned)
                     layerInfo.bLayerAssigned = layerInfo.Layer.Length > 0 || layerInfo.LayerSec.Length > 0;
             }
 
@@ -650,10 +651,11 @@ namespace RevitToDWG
                                     // A fixed-size automatic value is padded with the delimiter up
                                     // to the component length. For example, "AB" with length 4 and
                                     // "_" becomes "AB__". A variable value gets one trailing
-                                    // delimiter instead.
+                                    // delimiter instead. An empty delimiter pads nothing, as in
+                                    // fillToLength.
                                     if (isFixed)
                                     {
-                                        while (correctVal.Length < maxLen)
+                                        while (correctVal.Length < maxLen && !string.IsNullOrEmpty(delimiter))
                                         {
                                             correctVal += delimiter;
                                         }

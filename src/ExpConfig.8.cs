@@ -596,8 +596,8 @@ namespace RevitToDWG
                 }
                 else
                 {
-                    // The subtree is not checked in this case; it returns straight away.
-                    return li.bLayerAssigned;
+                    // An unassigned node goes on to its subtree, whose nodes may be assigned.
+                    if (li.bLayerAssigned) return true;
                 }
             }
             foreach (TreeNode subNode in node.Nodes) if (checkMod_treeNode(subNode)) return true;
@@ -676,7 +676,7 @@ namespace RevitToDWG
             }
             tabLayerWalls.Enabled = true;
             // Suppresses change tracking while the grids are filled; every early return below
-            // leaves it set.
+            // clears it again.
             bInInit = true;
             radioWallLayers.Checked = confSetting.getbDoWallLayers();
             radioWallMat.Checked = !curSetting.getbDoWallLayers();
@@ -693,6 +693,7 @@ namespace RevitToDWG
             {
                 Utils.MsgForm("NO_LAYER_STANDARD");
                 tabLayerWalls.Enabled = false;
+                bInInit = false;
                 return;
             }
 
@@ -739,6 +740,7 @@ namespace RevitToDWG
             {
                 Utils.MsgForm("NO_MAT_CONTEXT");
                 tabLayerWalls.Enabled = false;
+                bInInit = false;
                 return;
             }
 
@@ -763,6 +765,7 @@ namespace RevitToDWG
             {
                 Utils.MsgForm("WALLS_DISABLED");
                 tabLayerWalls.Enabled = false;
+                bInInit = false;
                 return;
             }
 
@@ -827,14 +830,14 @@ namespace RevitToDWG
                 sw1.WriteLine("MatClass:string;Code:string");
                 sw1.Close();
             }
-            if(!Utils.CreateTableFromCSV(matLayerAssignmentFileName, out dtMatAssignments)) return;
+            if(!Utils.CreateTableFromCSV(matLayerAssignmentFileName, out dtMatAssignments)) { bInInit = false; return; }
 
             unsusedParameterAttAssignments.Clear();
 
             // The grid gets its handle before it is filled: Mono rebuilds a grid's rows when its
             // handle is made on showing, which would count as removed rows (no effect on Windows).
             IntPtr dgMatHandle = dgMat.Handle;
-            if(!Utils.FillComboBoxGrid(ref dgMat, DgAddValue_dgMat, dtMatAssignments, ref unsusedParameterAttAssignments)) return;
+            if(!Utils.FillComboBoxGrid(ref dgMat, DgAddValue_dgMat, dtMatAssignments, ref unsusedParameterAttAssignments)) { bInInit = false; return; }
             dgMat.Columns[1].DefaultCellStyle.Font = layerFont;
             w = dgMat.Width - SystemInformation.VerticalScrollBarWidth - dgMat.RowHeadersWidth - 2;
             // For example, w = 400 gives 196 and 204 pixels.

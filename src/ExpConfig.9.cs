@@ -125,7 +125,8 @@ namespace RevitToDWG
                 {
                     // Reset per grid row so a match from the previous row is not reused.
                     index2 = -1;
-                    // Cell values are dereferenced directly, so an empty cell throws here.
+                    // An empty class cell (a stored class unknown here) keeps the stored row.
+                    if (row.Cells[1].Value == null) continue;
                     familyName = row.Cells[0].Value.ToString();
                     category = row.Cells[1].Value.ToString();
 

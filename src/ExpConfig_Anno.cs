@@ -532,7 +532,7 @@ namespace RevitToDWG
                         // single entry with Count 2.
                         if (!dictCategoryReplacements.ContainsKey(s))
                         {
-                            CatetoryReplacement rep = new CatetoryReplacement(s, 1);
+                            CatetoryReplacement rep = new CatetoryReplacement(fFamily, 1);
                             dictCategoryReplacements.Add(s, new List<CatetoryReplacement>() { rep });
                         }
                         else

@@ -117,7 +117,10 @@ namespace RevitToDWG.Tests
         /// omittable component read after its delimiter, "missing" kept, the section's constant
         /// refilled); Walls' Minor and colour edited in projection are written by Apply, a second
         /// edit after Apply is written too, and reopening shows it; Walls' subcategory Common
-        /// Edges, given its names by "Assign to subcategories" and then selected, keeps them.
+        /// Edges, given its names by "Assign to subcategories" and then selected, keeps them; an
+        /// edit while the Model type node is selected is refused quietly. A subcategory (Panel)
+        /// assigned under a category without a row (Doors) is saved on leaving the tab, and an
+        /// automatic component without a delimiter shows its short mapped value (WA) unpadded.
         /// </summary>
         [Fact]
         public void LayerAssignmentTabWritesLayerAssignments()
@@ -143,6 +146,8 @@ namespace RevitToDWG.Tests
                     Get<Button>(f, "butApply").PerformClick();
                     Select(f, "treeLayer", "Common Edges");
                     Get<Button>(f, "butApply").PerformClick();
+                    Select(f, "treeLayer", TestHost.Text("CAT_TYPE_MODEL"));
+                    minor.SelectedItem = minor.Items.Cast<object>().First(i => i.ToString().StartsWith("IDEN|"));
                 }));
             Assert.Equal("IDEN|Identification", roomTagsMinor);
             Assert.Equal("A-WALL A-WALL", wallsNames);
@@ -158,12 +163,33 @@ namespace RevitToDWG.Tests
                 shown = LayerCell(f, 1, -1).Text + " " + LayerCell(f, 1, -2).Text;
             }));
             Assert.Equal("A-WALL-FULL 4", shown);
+
+            File.WriteAllLines(file, File.ReadAllLines(file).Where(r => !r.StartsWith("-2000023;")));
+            string std = Path.Combine(data, "LayerStandards", "AIA");
+            File.WriteAllText(std + ".csv", File.ReadAllText(std + ".csv").Replace("Major;4;True;-;", "Major;4;True;;"));
+            File.WriteAllText(Path.Combine(std, "Major_UserDefinedPerCategory.csv"), "Layerstandard:string;Revit:string\nWA;Walls\n");
+            Dialog(On(f => Tab(f, 1)), On(f =>
+            {
+                Select(f, "treeLayer", "Panel");
+                ComboBox minor = (ComboBox)LayerCell(f, 1, 3);
+                minor.SelectedItem = minor.Items.Cast<object>().First(i => i.ToString().StartsWith("FULL|"));
+                Tab(f, 0);
+            }), On(f => Tab(f, 1)), On(f =>
+            {
+                Select(f, "treeLayer", "Walls");
+                shown = LayerCell(f, 1, 2).Text;
+            }));
+            Assert.Equal("WA", shown);
+            Assert.Contains(File.ReadAllLines(file), r => r.StartsWith("-2009012;"));
         }
 
         /// <summary>
         /// Symbols: selecting a family records nothing; Sofa gets an assignment (Add) with the layer
         /// and colour of the Room Tags category and a block of the template, written by Apply to
-        /// SymbolLayerAssignments.csv and shown again (leaving then asks nothing).
+        /// SymbolLayerAssignments.csv and shown again (leaving then asks nothing). With a stored
+        /// replacement of Furniture by Room Tags, a Furniture type without a row is offered Room
+        /// Tags; Sofa's new block is saved on leaving though a stored, unchanged symbol was touched
+        /// afterwards.
         /// </summary>
         [Fact]
         public void SymbolsTabWritesSymbolLayerAssignments()
@@ -198,13 +224,29 @@ namespace RevitToDWG.Tests
             }));
             Assert.Equal("A-????-IDEN 6 True DoorTag", shown);
             Assert.Empty(TestHost.Messages);
+
+            string file = Path.Combine(data, "Configurations", "AIA", "SymbolLayerAssignments.csv");
+            File.AppendAllText(file, "-2000080;-2000480;Table-Rectangular;;A-AREA-IDEN;6;;True;True;False\n");
+            Dialog(On(f => Tab(f, 2)), On(f =>
+            {
+                Select(f, "treeSymbols", "2000mm");
+                shown = Get<ComboBox>(f, "comboCatAssigned").Text;
+                Select(f, "treeSymbols", "Sofa");
+                Get<ComboBox>(f, "comboSymbBlocksList").SelectedItem = "WindowTag";
+                Select(f, "treeSymbols", "Table-Rectangular");
+                Get<TextBox>(f, "textSymbBlockName").Text = "X";
+                Tab(f, 0);
+            }));
+            Assert.Equal("Room Tags", shown);
+            Assert.Contains("-2000080;-2000080;Sofa;;A-????-IDEN;6;WindowTag;True;True;True", File.ReadAllLines(file));
         }
 
         /// <summary>
         /// Walls/Materials (the standard given a Material component, as the layer standard editor
         /// would): the wall mode, a wall type's material class and the material value of a class are
         /// written by Apply to ConfigSettings.csv, Wall_Assignments.csv and
-        /// Material_Assignments.csv and shown again; visiting alone asks nothing.
+        /// Material_Assignments.csv and shown again; visiting alone asks nothing. A stored class
+        /// unknown to the model (an empty cell) is kept when another wall type is saved.
         /// </summary>
         [Fact]
         public void WallsTabWritesWallAndMaterialAssignments()
@@ -238,6 +280,15 @@ namespace RevitToDWG.Tests
                     + " " + mat.Rows[0].Cells[0].Value + "=" + mat.Rows[0].Cells[1].Value;
             }));
             Assert.Equal("True Exterior - Brick on Concrete=Concrete,Interior - Partition=Masonry Masonry=MASN | Masonry", shown);
+
+            File.WriteAllText(Path.Combine(dir, "Wall_Assignments.csv"), "Type:string;MatClass:string\nExterior - Brick on Concrete;Stone\n");
+            Dialog(On(f => Tab(f, 3)), On(f =>
+            {
+                DataGridView walls = Get<DataGridView>(f, "dgvWalls");
+                Pick(walls, walls.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[0].Value == "Interior - Partition").Index, 1, "Concrete");
+                Get<Button>(f, "butApply").PerformClick();
+            }));
+            Assert.Equal(new[] { "Exterior - Brick on Concrete;Stone", "Interior - Partition;Concrete" }, File.ReadAllLines(Path.Combine(dir, "Wall_Assignments.csv")).Skip(1));
         }
 
         /// <summary>
@@ -245,12 +296,14 @@ namespace RevitToDWG.Tests
         /// the model lacks); Window Tags is ticked, selected and given a block, the parameter table of the
         /// selected Door Tags row (attribute tags from its block) gets a type parameter; leaving the
         /// tab saves both to Annotation_Assignments.csv and ANNO.-2000460.csv, and reopening shows
-        /// them; leaving after only selecting asks nothing.
+        /// them; leaving after only selecting asks nothing. A processed Material Tags row, whose
+        /// parameters come from a title block, shows its parameter table.
         /// </summary>
         [Fact]
         public void AnnotationsTabWritesAnnotationAndParameterAssignments()
         {
-            string data = Start();
+            string data = Start("category; id=-2000268; name=Material Tags; type=Annotation",
+                "family; id=470; name=Material Tag; category=-2000268", "symbol; id=471; name=Material Tag; family=470");
             Enable();
             string dir = Path.Combine(data, "Configurations", "AIA");
             File.AppendAllText(Path.Combine(dir, "Annotation_Assignments.csv"), "True;False;-2000901;X;0\nTrue;False;-2000902;Y;0\nTrue;False;-2000460;DoorTag;0\n");
@@ -291,13 +344,26 @@ namespace RevitToDWG.Tests
             }));
             Assert.Equal("True WindowTag Type:Type Mark MARK", shown);
             Assert.Empty(TestHost.Messages);
+
+            File.AppendAllText(Path.Combine(dir, "Annotation_Assignments.csv"), "True;False;-2000268;DoorTag;0\n");
+            Dialog(On(f => Tab(f, 4)), On(f =>
+            {
+                DataGridView grid = Get<DataGridView>(f, "dgAnnotationFamilies"), pars = Get<DataGridView>(f, "dgParAssignments");
+                grid.ClearSelection();
+                Row(grid, "Material Tags").Selected = true;
+                shown = pars.Visible.ToString();
+                Tab(f, 0);
+                grid.ClearSelection();
+            }));
+            Assert.Equal("True", shown);
         }
 
         /// <summary>
         /// Doors/Windows: blocks, unit, polyline layer, explode and precision are written by Apply to
         /// Door_Win_Settings.csv; then the parameter-to-attribute tables of both sides (attribute
         /// tags from the chosen blocks): each edit is saved to its own side's file when the side is
-        /// switched (door, window, door again) or by Apply, and shown again.
+        /// switched (door, window, door again) or by Apply, and shown again. Without Win_Pars.csv
+        /// a window setting edited after switching to windows is still written by Apply.
         /// </summary>
         [Fact]
         public void DoorsTabWritesSettingsAndParameterTables()
@@ -351,21 +417,33 @@ namespace RevitToDWG.Tests
             Dialog(On(f => Tab(f, 5)), On(show), On(f => Get<RadioButton>(f, "radioFenster").Checked = true), On(show));
             Assert.Equal(new[] { "Type:Width Type:Height MARK A-DOOR-POLY True True 2", "Type:Type Mark  TYPE POLY_WIN False False 0" }, shown);
             Assert.Empty(TestHost.Messages);
+
+            File.Delete(Path.Combine(dir, "Win_Pars.csv"));
+            Dialog(On(f => Tab(f, 5)), On(f =>
+            {
+                Get<RadioButton>(f, "radioFenster").Checked = true;
+                Get<TextBox>(f, "textLayer").Text = "A-GLAZ-POLY";
+                Get<Button>(f, "butApply").PerformClick();
+            }));
+            Assert.Contains("PLAYER;False;A-GLAZ-POLY", File.ReadAllLines(Path.Combine(dir, "Door_Win_Settings.csv")));
         }
 
         /// <summary>
         /// First start on a new data folder holding the sample template and block drawings in
-        /// Block_DWGS, with the sample model's Level 1 active. Returns the data folder.
+        /// Block_DWGS, with the sample model's Level 1 active (the model given the extra lines).
+        /// Returns the data folder.
         /// </summary>
-        private static string Start()
+        private static string Start(params string[] modelLines)
         {
+            string model = Path.Combine(TestHost.NewDir(), "model.rvt-text");
+            File.WriteAllLines(model, File.ReadAllLines(TestHost.Model).Concat(modelLines));
             string export;
             string data = TestHost.FreshDataDir(out export);
             Assert.Equal(Result.Succeeded, new ReviToDWG_App().OnStartup(new UIControlledApplication(new ControlledApplication(LanguageType.English_USA))));
             foreach (string file in Directory.GetFiles(Path.Combine(TestHost.Root, "stubs", "SampleModel", "Block_DWGS")))
                 File.Copy(file, Path.Combine(data, "Block_DWGS", Path.GetFileName(file)));
             ReviToDWG_App.gCommandData = new ExternalCommandData(new UIApplication(new Autodesk.Revit.ApplicationServices.Application(),
-                new UIDocument(RevitStandIn.ModelFile.Open(TestHost.Model, "Level 1"))));
+                new UIDocument(RevitStandIn.ModelFile.Open(model, "Level 1"))));
             return data;
         }
 
