@@ -829,14 +829,14 @@ namespace RevitToDWG
       bool bIsDoor = radioDoor.Checked;
 
       if( bIsDoor ) {
-        if( bBox == !bSettingIsFamily_Door ) return;
+        if( bBox == bSettingIsFamily_Door ) return;
         bSettingIsFamily_Door = bBox;
         bChangesDoorWin = true;
         butApply.Enabled = true;
 
         refreshParameterDisplay();
       } else {
-        if( bBox == !bSettingIsFamily_Win ) return;
+        if( bBox == bSettingIsFamily_Win ) return;
         bSettingIsFamily_Win = bBox;
         bChangesDoorWin = true;
         butApply.Enabled = true;

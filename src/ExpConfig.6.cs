@@ -464,6 +464,7 @@ namespace RevitToDWG {
                 lstdChangeWarn.text3 = rm.GetString("LAYER_ASSIGNMENT_CHANGE_OPT3", curCulture);
 
                 DialogResult res = lstdChangeWarn.ShowDialog();
+                lstdChangeWarn.Dispose();
                 // Option 3 or closing the dialog any other way reverts to the previous standard
                 // and skips the change check.
                 if ((res == DialogResult.OK && lstdChangeWarn.option_selected == 3) || res != DialogResult.OK) {
@@ -593,8 +594,8 @@ namespace RevitToDWG {
             bool bSuccess = true;
             string lstdPathFile, newPathFile;
 
-            // The CSV is moved before the folder; if the folder move fails, the CSV keeps its new
-            // name.
+            // The CSV is moved before the folder; if the folder move fails, the CSV gets its old
+            // name back.
             lstdPathFile = basepath + "\\" + lstdName + ".csv";
             newPathFile = basepath + "\\" + newName + ".csv";
 
@@ -616,6 +617,7 @@ namespace RevitToDWG {
                 System.IO.Directory.Move(lstdPath1, newPath);
             } catch {
                 bSuccess = false;
+                System.IO.File.Move(newPathFile, lstdPathFile);
             }
 
             if (!bSuccess) {

@@ -377,34 +377,34 @@ namespace RevitToDWG
             (object sender, DataGridViewDataErrorEventArgs e)
         {
             string strError =
-                string.Format("Fehler in Spalte {0:d}, Zeile {0:d}", e.ColumnIndex, e.RowIndex);
+                string.Format("Fehler in Spalte {0:d}, Zeile {1:d}", e.ColumnIndex, e.RowIndex);
         }
 
         void dgDoorWin_DataError
             (object sender, DataGridViewDataErrorEventArgs e)
         {
             string strError =
-                string.Format("Fehler in Spalte {0:d}, Zeile {0:d}", e.ColumnIndex, e.RowIndex);
+                string.Format("Fehler in Spalte {0:d}, Zeile {1:d}", e.ColumnIndex, e.RowIndex);
         }
 
         void dgParAssignments_DataError
             (object sender, DataGridViewDataErrorEventArgs e)
         {
             string strError =
-                string.Format("Fehler in Spalte {0:d}, Zeile {0:d}", e.ColumnIndex, e.RowIndex);
+                string.Format("Fehler in Spalte {0:d}, Zeile {1:d}", e.ColumnIndex, e.RowIndex);
         }
         void dgMat_DataError
             (object sender, DataGridViewDataErrorEventArgs e)
         {
             string strError =
-                string.Format("Fehler in Spalte {0:d}, Zeile {0:d}", e.ColumnIndex, e.RowIndex);
+                string.Format("Fehler in Spalte {0:d}, Zeile {1:d}", e.ColumnIndex, e.RowIndex);
         }
 
         void dgvWalls_DataError
             (object sender, DataGridViewDataErrorEventArgs e)
         {
             string strError =
-                string.Format("Fehler in Spalte {0:d}, Zeile {0:d}", e.ColumnIndex, e.RowIndex);
+                string.Format("Fehler in Spalte {0:d}, Zeile {1:d}", e.ColumnIndex, e.RowIndex);
         }
 
 

@@ -167,9 +167,12 @@ namespace RevitToDWG
                         }
                         // The Rename choice is checked last, after the sub-option (automatic or
                         // fixed name), so the group ends in the renaming state whichever
-                        // sub-option was taken.
-                        radioSymbRename.Checked = true;
-                        bRadioSymbRename = true;
+                        // sub-option was taken, unless the block was corrected to don't-rename.
+                        if (sInfoStructCur.bModifyBlock)
+                        {
+                            radioSymbRename.Checked = true;
+                            bRadioSymbRename = true;
+                        }
                     }
                 }
                 else
@@ -578,7 +581,7 @@ namespace RevitToDWG
             // panel stays disabled until a symbol with a stored row is selected.
             comboSymbBlocksList.SelectedIndex = -1;
             radioSymbAutoName.Checked = true;
-            radioSymbRename.Checked = true;
+            radioSymbDontRename.Checked = true;
             radioSymbNameFix.Checked = false;
             bRadioSymbNameFix = false;
             bRadioSymbAutoName = true;
