@@ -269,12 +269,7 @@ namespace RevitToDWG
             if (System.IO.File.Exists(csvFileNameExp)) System.IO.File.Copy(csvFileTransfer, csvFileNameExp, true);
             else System.IO.File.Copy(csvFileTransfer, csvFileNameExp);
             // now do the rest, the subfolders first so each file's target folder exists
-            foreach (string dirPath in System.IO.Directory.GetDirectories(destPath, "*",
-            System.IO.SearchOption.AllDirectories))
-                System.IO.Directory.CreateDirectory(dirPath.Replace(destPath, path));
-            foreach (string dirPath in System.IO.Directory.GetFiles(destPath, "*.*",
-            System.IO.SearchOption.AllDirectories))
-                System.IO.File.Copy(dirPath, dirPath.Replace(destPath, path), true);
+            if (!ConfigManager.CopyDirectoriesAndFiles(destPath, path)) Utils.MsgFormatString("COPY_FAILED", path);
             if (!listExpCfgs.Contains(cfgname)) listCurLstds.Add(lstdName);
 
 
@@ -405,12 +400,7 @@ namespace RevitToDWG
                 if (System.IO.File.Exists(csvFileTransfer)) System.IO.File.Copy(csvFileNameExp, csvFileTransfer, true);
                 else System.IO.File.Copy(csvFileNameExp, csvFileTransfer);
                 // now do the rest, the subfolders first so each file's target folder exists
-                foreach (string dirPath in System.IO.Directory.GetDirectories(path, "*",
-                System.IO.SearchOption.AllDirectories))
-                    System.IO.Directory.CreateDirectory(dirPath.Replace(path, destPath));
-                foreach (string dirPath in System.IO.Directory.GetFiles(path, "*.*",
-                System.IO.SearchOption.AllDirectories))
-                    System.IO.File.Copy(dirPath, dirPath.Replace(path, destPath), true);
+                if (!ConfigManager.CopyDirectoriesAndFiles(path, destPath)) Utils.MsgFormatString("COPY_FAILED", destPath);
                 if (!listCurCfgs.Contains(cfgname)) listCurLstds.Add(lstdName);
             }
         }
