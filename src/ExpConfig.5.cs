@@ -15,10 +15,6 @@ using Autodesk.Revit.DB.Events;
 namespace RevitToDWG
 {
   using static Utils;
-  using static CommandLayerStandards;
-  using static CommandDoorsWindows;
-  using static GlobalDefs;
-  using static GlobalAccessStrutures;
 
 
 

@@ -8,9 +8,6 @@ using ComboBox = System.Windows.Forms.ComboBox;
 using ListBox = System.Windows.Forms.ListBox;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using static HelpersOwn.ExporterHelpers;
-using static HelpersOwn.FileRelatedHelpers;
-using static HelpersOwn.ConstantsFileSystem;
 
 namespace RevitToDWG
 {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using static HelpersOwn.FileRelatedHelpers;
 
 namespace RevitToDWG
 {

@@ -26,17 +26,4 @@ namespace RevitToDWG
             }
         }
     }
-
-    // Named in `using static` directives of the export settings dialog; they hold no members.
-    static class CommandLayerStandards { }
-    static class CommandDoorsWindows { }
-    static class GlobalDefs { }
-    static class GlobalAccessStrutures { }
-}
-
-namespace HelpersOwn
-{
-    static class ExporterHelpers { }
-    static class FileRelatedHelpers { }
-    static class ConstantsFileSystem { }
 }
