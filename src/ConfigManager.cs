@@ -63,7 +63,7 @@ namespace RevitToDWG
         /**
          * Falls Konfig-Verzeichnis und -Dateien nicht exitieren, werden sie von den BackUp-Dateien im LocalCache kopiert
          */
-        public bool checkOrCreatéConfigDir()
+        public bool checkOrCreateConfigDir()
         {
             bool bRes = true;
             string configPath = getConfigDir();

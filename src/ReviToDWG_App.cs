@@ -242,7 +242,7 @@ namespace RevitToDWG
             configManager = new ConfigManager();
             validator = new Validator();
             host = new MyHost();
-            if (!registry.getConfiguration() || !configManager.checkOrCreatéConfigDir())
+            if (!registry.getConfiguration() || !configManager.checkOrCreateConfigDir())
                 return Result.Failed;
             configManager.readConfigSettings();
             return Result.Succeeded;
