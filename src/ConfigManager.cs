@@ -589,8 +589,8 @@ namespace RevitToDWG
                     if (catID > 0 || value.LayerName.Length == 0) {
                         continue;
                     }
-                    DataTable bla = curSetting.getLayerAssignment().getDataTable();
-                    DataRow toAdd = bla.NewRow();
+                    DataTable layerAssignments = curSetting.getLayerAssignment().getDataTable();
+                    DataRow toAdd = layerAssignments.NewRow();
                     // Column order in the layer table: 0 category id, 1 special type, 2 category
                     // type, 3 layer, 4 cut layer, 5 color, 6 cut color.
                     toAdd[0] = catID;
@@ -600,7 +600,7 @@ namespace RevitToDWG
                     toAdd[5] = value.ColorNumber;
                     toAdd[4] = value.CutLayerName;
                     toAdd[6] = value.CutColorNumber;
-                    bla.Rows.Add(toAdd);
+                    layerAssignments.Rows.Add(toAdd);
                 }
 
                 // The configuration table is written only after the layer file was written
