@@ -535,7 +535,7 @@ namespace RevitToDWG
                     dwgSettings = new DWGExportOptions();
                 }
 
-                Autodesk.Revit.DB.ExportLayerTable layerTable = ((Autodesk.Revit.DB.BaseExportOptions)(dwgSettings)).GetExportLayerTable();
+                Autodesk.Revit.DB.ExportLayerTable layerTable = dwgSettings.GetExportLayerTable();
                 Autodesk.Revit.DB.ExportLayerTableIterator iterator = layerTable.GetLayerTableIterator();
                 Categories categories = document.Settings.Categories;
 
