@@ -139,12 +139,12 @@ namespace RevitToDWG
             this.Close();
         }
 
-        private void radioButton1_CheckedChanged(object sender, EventArgs e)
+        private void radioFrmExportSetting_CheckedChanged(object sender, EventArgs e)
         {
             handleRadioSelection();
         }
 
-        private void radioButton2_CheckedChanged(object sender, EventArgs e)
+        private void radioFromCurrent_CheckedChanged(object sender, EventArgs e)
         {
             handleRadioSelection();
         }
@@ -224,14 +224,14 @@ namespace RevitToDWG
             this.radioFrmExportSetting.Name = "radioFrmExportSetting";
             this.radioFrmExportSetting.TabStop = true;
             this.radioFrmExportSetting.UseVisualStyleBackColor = true;
-            this.radioFrmExportSetting.CheckedChanged += new System.EventHandler(this.radioButton1_CheckedChanged);
+            this.radioFrmExportSetting.CheckedChanged += new System.EventHandler(this.radioFrmExportSetting_CheckedChanged);
             // 
             // radioFromCurrent
             // 
             resources.ApplyResources(this.radioFromCurrent, "radioFromCurrent");
             this.radioFromCurrent.Name = "radioFromCurrent";
             this.radioFromCurrent.UseVisualStyleBackColor = true;
-            this.radioFromCurrent.CheckedChanged += new System.EventHandler(this.radioButton2_CheckedChanged);
+            this.radioFromCurrent.CheckedChanged += new System.EventHandler(this.radioFromCurrent_CheckedChanged);
             // 
             // textBoxNewConfig
             // 
