@@ -1548,8 +1548,8 @@ namespace RevitToDWG
             // attribute handling value. For example, 13 (binary 1101) gives true, false, 3. This
             // is the reverse of CaluclateFlagForAnnotation only while attsHandlingIntVal stays
             // within 0..3.
-            bIgnoreGraphics = (((flagValue & 0x1) == 1)?1:0) == 1;
-            bUseAutoCADPos = (((flagValue & 0x2) == 2) ? 1 : 0) == 1;
+            bIgnoreGraphics = (flagValue & 0x1) == 1;
+            bUseAutoCADPos = (flagValue & 0x2) == 2;
             attsHandlingIntVal = (flagValue & 0xC) >> 2;
         }
 
