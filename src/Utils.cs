@@ -92,15 +92,15 @@ namespace RevitToDWG
             var directories = new List<string> { "Configurations", "LayerStandards", "Block_DWGS" };
             string missingDirs = "";
 
-            string[] files1 = Directory.GetDirectories(newPath, "*");
+            string[] existingDirs = Directory.GetDirectories(newPath, "*");
             foreach (string dir in directories)
             {
                 bool dirExists = false;
-                for (int i = 0; i < files1.Count(); i++)
+                for (int i = 0; i < existingDirs.Count(); i++)
                 {
                     // Exact ordinal match on the full path. It depends on GetDirectories returning
                     // entries built as newPath + separator + name, with the same casing as the list.
-                    dirExists = (files1[i].CompareTo(newPath + Path.DirectorySeparatorChar + dir) == 0);
+                    dirExists = (existingDirs[i].CompareTo(newPath + Path.DirectorySeparatorChar + dir) == 0);
                     if (dirExists) { break; }
                 }
                 if (!dirExists) missingDirs += dir + ", ";
