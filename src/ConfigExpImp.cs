@@ -478,14 +478,12 @@ namespace RevitToDWG
         /// </summary>
         private void refreshListBoxes(bool bDoCur, bool bDoExp)
         {
-            string val;
             if (bDoCur)
             {
                 this.listBox1.Items.Clear();
                 foreach (string str in this.listCurCfgs)
                 {
-                    val = str;
-                    this.listBox1.Items.Add(val);
+                    this.listBox1.Items.Add(str);
                 }
             }
             if (bDoExp)
@@ -493,8 +491,7 @@ namespace RevitToDWG
                 this.listBox2.Items.Clear();
                 foreach (string str in this.listExpCfgs)
                 {
-                    val = str;
-                    this.listBox2.Items.Add(val);
+                    this.listBox2.Items.Add(str);
                 }
             }
         }
