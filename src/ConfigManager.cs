@@ -593,13 +593,13 @@ namespace RevitToDWG
                     DataRow toAdd = layerAssignments.NewRow();
                     // Column order in the layer table: 0 category id, 1 special type, 2 category
                     // type, 3 layer, 4 cut layer, 5 color, 6 cut color.
-                    toAdd[0] = catID;
-                    toAdd[1] = (int)key.SpecialType;
-                    toAdd[2] = (int)value.CategoryType;
-                    toAdd[3] = value.LayerName;
-                    toAdd[5] = value.ColorNumber;
-                    toAdd[4] = value.CutLayerName;
-                    toAdd[6] = value.CutColorNumber;
+                    toAdd[(int)LayerAssignment.cols.CatID] = catID;
+                    toAdd[(int)LayerAssignment.cols.SpecialType] = (int)key.SpecialType;
+                    toAdd[(int)LayerAssignment.cols.CategoryType] = (int)value.CategoryType;
+                    toAdd[(int)LayerAssignment.cols.Layer] = value.LayerName;
+                    toAdd[(int)LayerAssignment.cols.Color] = value.ColorNumber;
+                    toAdd[(int)LayerAssignment.cols.LayerSec] = value.CutLayerName;
+                    toAdd[(int)LayerAssignment.cols.ColorSec] = value.CutColorNumber;
                     layerAssignments.Rows.Add(toAdd);
                 }
 
