@@ -1162,7 +1162,7 @@ namespace RevitToDWG
                     InternalDefinition def = (InternalDefinition)(par.Definition);
                     BuiltInParameter bip = def.BuiltInParameter;
 
-                    if ((int)bip == -1 && !par.IsShared)
+                    if (bip == BuiltInParameter.INVALID && !par.IsShared)
                         continue;
                 }
 
@@ -1202,7 +1202,7 @@ namespace RevitToDWG
                                 InternalDefinition def = (InternalDefinition)(par.Definition);
                                 BuiltInParameter bip = def.BuiltInParameter;
 
-                                if ((int)bip == -1 && !par.IsShared)
+                                if (bip == BuiltInParameter.INVALID && !par.IsShared)
                                     continue;
                             }
 

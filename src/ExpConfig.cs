@@ -79,7 +79,7 @@ namespace RevitToDWG
 
         #region categoryHandling
         /// <summary>
-        /// Categories offered for layer assignment, cast from their integer ids. Every key of
+        /// Categories offered for layer assignment, most cast from their integer ids. Every key of
         /// categoryMapping should also appear here, as -2005100 does.
         /// </summary>
         private List<BuiltInCategory> categoryList = new List<BuiltInCategory> {
@@ -100,8 +100,8 @@ namespace RevitToDWG
             (BuiltInCategory)(-2005001), (BuiltInCategory)(-2005000), (BuiltInCategory)(-2003410), (BuiltInCategory)(-2003405),
             (BuiltInCategory)(-2001355), (BuiltInCategory)(-2001269), (BuiltInCategory)(-2001267), (BuiltInCategory)(-2000943),
             (BuiltInCategory)(-2000942), (BuiltInCategory)(-2000941), (BuiltInCategory)(-2000940), (BuiltInCategory)(-2000917),
-            (BuiltInCategory)(-2000480), (BuiltInCategory)(-2000460), (BuiltInCategory)(-2000450), (BuiltInCategory)(-2000270),
-            (BuiltInCategory)(-2000268), (BuiltInCategory)(-2000266), (BuiltInCategory)(-2000133), (BuiltInCategory)(-2000280),
+            BuiltInCategory.OST_RoomTags, BuiltInCategory.OST_DoorTags, BuiltInCategory.OST_WindowTags, BuiltInCategory.OST_AreaTags,
+            BuiltInCategory.OST_MaterialTags, BuiltInCategory.OST_KeynoteTags, (BuiltInCategory)(-2000133), BuiltInCategory.OST_TitleBlocks,
             (BuiltInCategory)(-2005100)
         };
 
@@ -236,9 +236,9 @@ namespace RevitToDWG
         /// </summary>
         private static Dictionary<int, int> category_CategoryTypeToLayerTable_CategoryType = new Dictionary<int, int>
         {
-            { 1, 0 },
-            { 2, 1 },
-            { 5, 2 }
+            { (int)CategoryType.Model, 0 },
+            { (int)CategoryType.Annotation, 1 },
+            { (int)CategoryType.AnalyticalModel, 2 }
         };
 
         
