@@ -364,7 +364,7 @@ namespace RevitToDWG
                     {
                         // Grid rows hold the category name, so the lookup is by name. A name the
                         // document does not know throws, and the row is skipped.
-                        cat = ((CategoryNameMap)categories)[dataRow["Category"].ToString()];
+                        cat = categories[dataRow["Category"].ToString()];
                     }
                     catch
                     {
@@ -1055,7 +1055,7 @@ namespace RevitToDWG
                 if (bIsFamily)
                 {
                     // get all the instance parameters
-                    el = (Element)e;
+                    el = e;
 
                     //don't sort this list
                     neededParameters = el.Parameters;

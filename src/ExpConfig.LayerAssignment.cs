@@ -354,7 +354,7 @@ namespace RevitToDWG
 
             foreach (Category c in categories)
             {
-                Int32 intId = (int)c.Id.IntegerValue;
+                Int32 intId = c.Id.IntegerValue;
                 if (layerAssigned.Contains(intId)) continue;
                 if (c.Parent != null) continue;  // wait that we process the parents
                 // Only negative ids, the built-in categories, are added as unassigned entries;
@@ -716,19 +716,16 @@ namespace RevitToDWG
 
             keyListMat = new List<string>();
             // reading the context associated with material
-            LayerStandardComponent component;
             LayerStandard.values componentVal;
             DataTable componentValTable;
-            foreach (object obj in lstd)
+            foreach (LayerStandardComponent component in lstd)
             {
-                component = (LayerStandardComponent)obj;
                 if(component.getContext() == LayerStandard.context.Material)
                 {
                     componentVal = component.getValues();
                     componentValTable = lstd.getComponentValuesTable(component.getComponentName());
-                    foreach(object obj2 in componentValTable.Rows)
+                    foreach(DataRow dr in componentValTable.Rows)
                     {
-                        DataRow dr = (DataRow) obj2;
                         string val = dr["Value"].ToString();
                         string Desc = dr["Desc"].ToString();
                         keyListMat.Add(val + " | " + Desc);

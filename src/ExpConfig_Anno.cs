@@ -366,9 +366,8 @@ namespace RevitToDWG
                     // The tree has three levels, category, family and type, and each level is
                     // searched by text before a node is added, so repeated instances of one type
                     // give a single node.
-                    foreach (Object on in treeSymbols.Nodes)
+                    foreach (TreeNode nCatNode in treeSymbols.Nodes)
                     { // Find or insert in treeview
-                        TreeNode nCatNode = (TreeNode)on;
                         if (nCatNode.Text.CompareTo(catName) == 0)
                         {
                             lastNodeCat = nCatNode;
@@ -412,9 +411,8 @@ namespace RevitToDWG
                     }
                 
                     bExists = false;
-                    foreach (Object on in lastNodeCat.Nodes)
+                    foreach (TreeNode nCatNode in lastNodeCat.Nodes)
                     { // Find or insert in treeview
-                        TreeNode nCatNode = (TreeNode)on;
                         if (nCatNode.Text.CompareTo(fFamily) == 0)
                         {
                             bExists = true;
@@ -440,9 +438,8 @@ namespace RevitToDWG
                     }
                 
                     bExists = false;
-                    foreach (Object on in lastNodeFamily.Nodes)
+                    foreach (TreeNode nCatNode in lastNodeFamily.Nodes)
                     { // Find or insert in treeview
-                        TreeNode nCatNode = (TreeNode)on;
                         if (nCatNode.Text.CompareTo(fType) == 0)
                         {
                             bExists = true;
@@ -545,7 +542,7 @@ namespace RevitToDWG
                             int iList = -1;
                             for (int iReplName = 0; iReplName < catRepList.Count; iReplName++)
                             {
-                                CatetoryReplacement rep = (CatetoryReplacement)catRepList[iReplName];
+                                CatetoryReplacement rep = catRepList[iReplName];
                                 if (rep.Name == fFamily)
                                 {
                                     iList = iReplName;
@@ -654,7 +651,7 @@ namespace RevitToDWG
                             sInfoStructCur.Layer = ct.Text;
                             sInfoStructCur.bModified = true;
                             // The Tag is written back so the node holds the edited struct.
-                            treeSymbols.SelectedNode.Tag = (Object)sInfoStructCur;
+                            treeSymbols.SelectedNode.Tag = sInfoStructCur;
                         }
                     }
                     catch (Exception) { }
