@@ -1016,9 +1016,8 @@ namespace RevitToDWG
 
       bExportConfigNotFound = true;
       foreach( string exportConfigName in exportConfigNames ) {
-        string strName = exportConfigName;
         // Ordinal, case-sensitive match against the document's DWG export setting names.
-        if( strName.CompareTo( exportConfigNameCurrent ) == 0 ) {
+        if( exportConfigName.CompareTo( exportConfigNameCurrent ) == 0 ) {
           bExportConfigNotFound = false;
           break;
         }
@@ -1058,8 +1057,7 @@ namespace RevitToDWG
       }
 
       foreach( string exportConfigName in exportConfigNames ) {
-        string strName = exportConfigName;
-        comboExportSettings.Items.Add( strName );
+        comboExportSettings.Items.Add( exportConfigName );
       }
 
       // When a name is set, an extra entry lets the user go back to an empty export setting.

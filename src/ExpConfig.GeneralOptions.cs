@@ -61,10 +61,9 @@ namespace RevitToDWG {
             // e.g. the third template layout lands at index 4.
             int layoutIndex = -1, i1 = 2;
             foreach (string lyt in layoutsList) {
-                lytName = lyt;
                 // check whether the actual layout name is the current layout setting
-                if (lytName.CompareTo(layoutName) == 0) layoutIndex = i1;
-                comboLayouts.Items.Add(lytName);
+                if (lyt.CompareTo(layoutName) == 0) layoutIndex = i1;
+                comboLayouts.Items.Add(lyt);
                 i1++;
             }
             
@@ -557,10 +556,9 @@ namespace RevitToDWG {
             string[] lstdFolders = System.IO.Directory.GetDirectories(basepath, "*", System.IO.SearchOption.AllDirectories);
 
             bool bAlreadyExists = false;
-            string path, lstdDirName;
+            string lstdDirName;
             foreach (string lstdPath in lstdFolders) {
-                path = lstdPath;
-                lstdDirName = System.IO.Path.GetFileName(path);
+                lstdDirName = System.IO.Path.GetFileName(lstdPath);
                 if (lstdDirName.CompareTo(newName) == 0) {
                     bAlreadyExists = true;
                     break;
@@ -578,8 +576,7 @@ namespace RevitToDWG {
             string newTestFile = newName + ".csv";
 
             foreach (string lstdPath in lstdCSVFiles) {
-                path = lstdPath;
-                lstdDirName = System.IO.Path.GetFileName(path);
+                lstdDirName = System.IO.Path.GetFileName(lstdPath);
                 if (lstdDirName.CompareTo(newTestFile) == 0) {
                     bAlreadyExists = true;
                     break;

@@ -634,9 +634,7 @@ namespace RevitToDWG
                                             {
                                                 if (val.Equals(row[enumRevitColName].ToString()))
                                                 {
-                                                    string sVal = row[enumColName].ToString();
-
-                                                    correctVal = sVal;
+                                                    correctVal = row[enumColName].ToString();
 
                                                     break;
                                                 }
@@ -1125,10 +1123,8 @@ namespace RevitToDWG
 
                 foreach (LayerStandardComponent comp in lstd)
                 {
-                    LayerStandardComponent c = comp;
-
-                    LayerStandard.context context = c.getContext();
-                    bool isOmittable = c.isOmittable();
+                    LayerStandard.context context = comp.getContext();
+                    bool isOmittable = comp.isOmittable();
                     bool bOmmitted = false;
                     Control control;
 
@@ -1137,10 +1133,10 @@ namespace RevitToDWG
                         case LayerStandard.context.UserDefinedPerCategory:
                         case LayerStandard.context.UserDefinedPerCategoryAndRepresentation:
                             compIndex++;
-                            int maxLen = c.getLength();
-                            bool isOpt = c.isOptional();
-                            bool isFixed = c.isFixedSize();
-                            string delimiter = c.getDelimiter();
+                            int maxLen = comp.getLength();
+                            bool isOpt = comp.isOptional();
+                            bool isFixed = comp.isFixedSize();
+                            string delimiter = comp.getDelimiter();
                             if (null == delimiter)
                             {
                                 delimiter = "";
@@ -1189,7 +1185,7 @@ namespace RevitToDWG
                             }
                             else
                             {
-                                val = c.getCorrectLayerName(val);
+                                val = comp.getCorrectLayerName(val);
                             }
 
                             layerName += val;

@@ -465,8 +465,7 @@ namespace RevitToDWG
             // Should be already sorted
             foreach (string nk in categoriesSorted)
             {
-                string str = nk;
-                comboCatAssigned.Items.Add(str);
+                comboCatAssigned.Items.Add(nk);
             }
 
             // The layer panel's change handlers are hooked here, so the colour, layer and text
@@ -476,8 +475,7 @@ namespace RevitToDWG
             comboSymbBlocksList.Items.Clear();
             foreach (string k in blockListFromTemplate)
             {
-                string str = k;
-                comboSymbBlocksList.Items.Add(str);
+                comboSymbBlocksList.Items.Add(k);
             }
             // Fill the combobox sorted. This will be difficult because in the
             // dictCategorySubstition some names are encoded with transparent mode (roof) and
@@ -493,7 +491,6 @@ namespace RevitToDWG
                 DataTable curLayerAssignment = curSetting.getLayerAssignment().getDataTable() ;
                 foreach (string catName in categoriesSorted)
                 {
-                    string s = catName;
                     for (int iRow = 0; iRow < dtSymbolLayers.Rows.Count; iRow++)
                     {
                         DataRow drow = dtSymbolLayers.Rows[iRow];
@@ -510,7 +507,7 @@ namespace RevitToDWG
                             continue ;
                         }
                         if (curCat == null) continue;
-                        if (curCat.Name != s) continue;
+                        if (curCat.Name != catName) continue;
                         int catIdNew = (int)drow["catIdNew"];
                         // Rows whose new category equals the old one are no replacement and are
                         // not counted.
@@ -530,14 +527,14 @@ namespace RevitToDWG
                         // For each category, the replacement categories are counted by how many
                         // rows map to them. For example, two rows mapping it to one target give a
                         // single entry with Count 2.
-                        if (!dictCategoryReplacements.ContainsKey(s))
+                        if (!dictCategoryReplacements.ContainsKey(catName))
                         {
                             CatetoryReplacement rep = new CatetoryReplacement(fFamily, 1);
-                            dictCategoryReplacements.Add(s, new List<CatetoryReplacement>() { rep });
+                            dictCategoryReplacements.Add(catName, new List<CatetoryReplacement>() { rep });
                         }
                         else
                         {
-                            List<CatetoryReplacement> catRepList = dictCategoryReplacements[s];
+                            List<CatetoryReplacement> catRepList = dictCategoryReplacements[catName];
                             // Check for existance
                             int iList = -1;
                             for (int iReplName = 0; iReplName < catRepList.Count; iReplName++)
@@ -562,7 +559,7 @@ namespace RevitToDWG
                             // and that order decides which replacement the AfterSelect handler
                             // shows at index 0.
                             catRepList.Sort();
-                            dictCategoryReplacements[s] = catRepList;
+                            dictCategoryReplacements[catName] = catRepList;
 
                         }
                     }
