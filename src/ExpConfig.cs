@@ -132,7 +132,7 @@ namespace RevitToDWG
         private string curAppdataPath;
         Categories categories;
 
-        object cellValueSymbolsdgvPrev;
+        object cellValueAnnotationFamiliesPrev;
         bool bOKModInAnno;
         bool bCancelModInAnno;
         bool bApplyModeInAnno;
@@ -309,12 +309,11 @@ namespace RevitToDWG
             tabGeneralOptions.Enter += tabGeneralOptions_Enter;
             
             
-            // The annotation family grid shares the dgSymbols_ handlers, so a change to those
-            // handlers affects this grid too.
-            dgAnnotationFamilies.SelectionChanged += dgSymbols_SelectionChanged;
-            dgAnnotationFamilies.CellValueChanged += dgSymbols_CellValueChanged;
-            dgAnnotationFamilies.CellBeginEdit += dgSymbols_CellBeginEdit;
-            dgAnnotationFamilies.CellEndEdit += dgSymbols_CellEndEdit;
+            // The annotation family grid's handlers are hooked here, not in the designer code.
+            dgAnnotationFamilies.SelectionChanged += dgAnnotationFamilies_SelectionChanged;
+            dgAnnotationFamilies.CellValueChanged += dgAnnotationFamilies_CellValueChanged;
+            dgAnnotationFamilies.CellBeginEdit += dgAnnotationFamilies_CellBeginEdit;
+            dgAnnotationFamilies.CellEndEdit += dgAnnotationFamilies_CellEndEdit;
             dgAnnotationFamilies.DataError += dgAnnotationFamilies_DataError;
             
             // Row-added and row-removed events are hooked as well as value changes, because

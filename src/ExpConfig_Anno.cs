@@ -219,12 +219,12 @@ namespace RevitToDWG
             butApply.Enabled = true;
         }
 
-        private void dgSymbols_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
+        private void dgAnnotationFamilies_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
             // The value before editing is kept so CellEndEdit can tell whether the edit really
             // changed anything.
             DataGridViewCell dc = dgAnnotationFamilies.CurrentCell;
-            cellValueSymbolsdgvPrev = dc.Value;
+            cellValueAnnotationFamiliesPrev = dc.Value;
             // The OK and Cancel states are saved here and restored in ClearEditModeAnno, because
             // SetEditModeAnno disables them for the length of the edit.
             bOKModInAnno = butOK.Enabled ;
@@ -232,12 +232,12 @@ namespace RevitToDWG
             SetEditModeAnno();
         }
 
-        private void dgSymbols_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+        private void dgAnnotationFamilies_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             DataGridViewCell dc = dgAnnotationFamilies.CurrentCell;
             // Values are compared by their string form, so an edit that leaves the same text does
             // not mark the annotation table as modified.
-            if( dc.Value.ToString().CompareTo(cellValueSymbolsdgvPrev.ToString()) != 0)
+            if( dc.Value.ToString().CompareTo(cellValueAnnotationFamiliesPrev.ToString()) != 0)
                 bDtAnnoAssignmentsMod = true ;
             ClearEditModeAnno();
         }
@@ -663,7 +663,7 @@ namespace RevitToDWG
             constructLayerName(1, ref tableLayoutPanelSymbols);
         }
 
-        private void dgSymbols_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        private void dgAnnotationFamilies_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
             if (bInInit) return;
             butApply.Enabled = true;
@@ -671,7 +671,7 @@ namespace RevitToDWG
 
         }
         //
-        private void dgSymbols_SelectionChanged(object sender, EventArgs e)
+        private void dgAnnotationFamilies_SelectionChanged(object sender, EventArgs e)
         {
             bool bProcess = false;
             bool bAuto = false;
