@@ -666,7 +666,7 @@ namespace RevitToDWG
             // Leaving the general tab does not fire when the user comes back to it, so changes are
             // checked here as well.
             CheckChanges(); // This is also done when leaving the tabLayerGeneral but this is necessary when returning on it.
-            string ExtMat, ExtMatLocale;
+            string wallTypeName, wallMaterial;
             ConfigSettings confSetting = ReviToDWG_App.configManager.GetCurSetting();
             if (!confSetting.getbDoWallPP())
             {
@@ -686,7 +686,7 @@ namespace RevitToDWG
             else Type_Mat_Assignment.Clear();  // locale can change...
             List<string> keyListType, keyListMat;
             Dictionary<string, string> matNameList = new Dictionary<string, string>();
-            List<List<string>> DgAddValue_dgMat = new List<List<string>>();
+            List<List<string>> columnChoices = new List<List<string>>();
             string curDir = ReviToDWG_App.configManager.getCurConfigDir();
             if (lstd == null) lstd = ReviToDWG_App.configManager.getCurrentLayerStandard();
             if(lstd == null)
@@ -707,11 +707,11 @@ namespace RevitToDWG
                 Wall wall = fei.Current as Wall;
                 if(wall == null) continue;
 
-                ExtMat = wall.Name;
+                wallTypeName = wall.Name;
                 // Only the first wall of each type name decides that type's material.
-                if(Type_Mat_Assignment.ContainsKey(ExtMat)) continue;
-                ExtMatLocale = PPUtils.getWallMaterial(doc, wall);
-                Type_Mat_Assignment.Add(ExtMat, ExtMatLocale);
+                if(Type_Mat_Assignment.ContainsKey(wallTypeName)) continue;
+                wallMaterial = PPUtils.getWallMaterial(doc, wall);
+                Type_Mat_Assignment.Add(wallTypeName, wallMaterial);
             }
 
             keyListMat = new List<string>();
@@ -818,8 +818,8 @@ namespace RevitToDWG
             dgvWalls.AllowUserToAddRows = false;
             
             // Fill dgMat
-            DgAddValue_dgMat.Add(keyListType);
-            DgAddValue_dgMat.Add(keyListMat);
+            columnChoices.Add(keyListType);
+            columnChoices.Add(keyListMat);
 
             string matLayerAssignmentFileName = curDir + "Material_Assignments.csv";
             if(!File.Exists(matLayerAssignmentFileName)) {
@@ -834,7 +834,7 @@ namespace RevitToDWG
             // The grid gets its handle before it is filled: Mono rebuilds a grid's rows when its
             // handle is made on showing, which would count as removed rows (no effect on Windows).
             IntPtr dgMatHandle = dgMat.Handle;
-            if(!Utils.FillComboBoxGrid(ref dgMat, DgAddValue_dgMat, dtMatAssignments, ref unsusedParameterAttAssignments)) { bInInit = false; return; }
+            if(!Utils.FillComboBoxGrid(ref dgMat, columnChoices, dtMatAssignments, ref unsusedParameterAttAssignments)) { bInInit = false; return; }
             dgMat.Columns[1].DefaultCellStyle.Font = layerFont;
             w = dgMat.Width - SystemInformation.VerticalScrollBarWidth - dgMat.RowHeadersWidth - 2;
             // For example, w = 400 gives 196 and 204 pixels.

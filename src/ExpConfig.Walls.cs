@@ -34,16 +34,16 @@ namespace RevitToDWG
                     .OfClass(typeof(Material))
                     .Cast<Material>();
 
-            String check;
+            String matClass;
 
             foreach (Material e in matIterator)
             {
-                check = e.MaterialClass;
+                matClass = e.MaterialClass;
 
                 // Several materials often share a class, and Dictionary.Add would throw on a
                 // repeated key.
-                if (!result.ContainsKey(check))
-                    result.Add(check, check);
+                if (!result.ContainsKey(matClass))
+                    result.Add(matClass, matClass);
             }
         }
 
@@ -111,9 +111,9 @@ namespace RevitToDWG
             {
                 String fileName = curDir + "Wall_Assignments.csv";
 
-                int index2 = -1;
+                int matchIndex = -1;
 
-                String familyName, category;
+                String wallTypeName, matClass;
 
                 // Merges grid rows into dtWallAssignments by Type: a matching row gets its
                 // MatClass updated, otherwise a new row is added. Rows in the table with no grid
@@ -121,11 +121,11 @@ namespace RevitToDWG
                 foreach (DataGridViewRow row in dgvWalls.Rows)
                 {
                     // Reset per grid row so a match from the previous row is not reused.
-                    index2 = -1;
+                    matchIndex = -1;
                     // An empty class cell (a stored class unknown here) keeps the stored row.
                     if (row.Cells[1].Value == null) continue;
-                    familyName = row.Cells[0].Value.ToString();
-                    category = row.Cells[1].Value.ToString();
+                    wallTypeName = row.Cells[0].Value.ToString();
+                    matClass = row.Cells[1].Value.ToString();
 
 
                     for (int i = 0; i < dtWallAssignments.Rows.Count; ++i)
@@ -133,22 +133,22 @@ namespace RevitToDWG
                         myRow = dtWallAssignments.Rows[i];
                         // Ordinal, case-sensitive match; the first matching row wins if the table
                         // holds duplicates.
-                        if (myRow["Type"].ToString().CompareTo(familyName) == 0)
+                        if (myRow["Type"].ToString().CompareTo(wallTypeName) == 0)
                         {
-                            index2 = i;
+                            matchIndex = i;
                             break;
                         }
                     }
 
-                    if (index2 != -1)
+                    if (matchIndex != -1)
                     {
-                        dtWallAssignments.Rows[index2]["MatClass"] = category;
+                        dtWallAssignments.Rows[matchIndex]["MatClass"] = matClass;
                     }
                     else
                     {
                         DataRow newRow = dtWallAssignments.NewRow();
-                        newRow["Type"] = familyName;
-                        newRow["MatClass"] = category;
+                        newRow["Type"] = wallTypeName;
+                        newRow["MatClass"] = matClass;
 
                         dtWallAssignments.Rows.Add(newRow);
                     }
