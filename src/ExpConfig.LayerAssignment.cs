@@ -277,12 +277,12 @@ namespace RevitToDWG
                 // When the category's own type maps to a different table type, the mapped value
                 // wins and is what gets saved; the node itself is still placed under the type from
                 // the row.
-                int cm = (int)c.CategoryType;
-                if (category_CategoryTypeToLayerTable_CategoryType.ContainsKey(cm))
+                int catType = (int)c.CategoryType;
+                if (category_CategoryTypeToLayerTable_CategoryType.ContainsKey(catType))
                 {
-                    if (category_CategoryTypeToLayerTable_CategoryType[cm] != categoryType)
+                    if (category_CategoryTypeToLayerTable_CategoryType[catType] != categoryType)
                     {
-                        li.categoryType = category_CategoryTypeToLayerTable_CategoryType[cm];
+                        li.categoryType = category_CategoryTypeToLayerTable_CategoryType[catType];
                     }
                 }
 
@@ -447,7 +447,7 @@ namespace RevitToDWG
                 Int32 intId = (Int32)dr[System.Enum.GetName(typeof(LayerAssignment.cols), LayerAssignment.cols.CatID)];
                 Int32 specialLayer = (int)dr[System.Enum.GetName(typeof(LayerAssignment.cols), LayerAssignment.cols.SpecialType)];
                 Int32 col = (Int32)dr[System.Enum.GetName(typeof(LayerAssignment.cols), LayerAssignment.cols.Color)];
-                String colorText = dr[System.Enum.GetName(typeof(LayerAssignment.cols), LayerAssignment.cols.Layer)].ToString();
+                String layerName = dr[System.Enum.GetName(typeof(LayerAssignment.cols), LayerAssignment.cols.Layer)].ToString();
                 Category c;
                 try
                 {
@@ -492,10 +492,10 @@ namespace RevitToDWG
                         continue;
                     }
                 }
-                if (!dictLayerToCat.ContainsKey(colorText)) dictLayerToCat.Add(colorText, sOriginal);
+                if (!dictLayerToCat.ContainsKey(layerName)) dictLayerToCat.Add(layerName, sOriginal);
                 if (!dictCatToLayer.ContainsKey(sOriginal))
                 {
-                    dictCatToLayer.Add(sOriginal, colorText);
+                    dictCatToLayer.Add(sOriginal, layerName);
                     dictCatToCol.Add(sOriginal, col);
                 }
             }

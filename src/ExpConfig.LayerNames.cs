@@ -519,14 +519,14 @@ namespace RevitToDWG
         /// <summary>
         /// This follows parent links up to the top-level category and returns null for null input.
         /// </summary>
-        private layerInfoStruct getParentCatogoryId(layerInfoStruct info)
+        private layerInfoStruct getRootCategoryInfo(layerInfoStruct info)
         {
             if (info != null)
             {
                 if (info.parent == null)
                     return info;
                 else
-                    return getParentCatogoryId(info.parent);
+                    return getRootCategoryInfo(info.parent);
             }
             else
                 return null;
@@ -615,7 +615,7 @@ namespace RevitToDWG
 
                                     // Mappings are keyed by the root category's id, so a
                                     // subcategory uses its top-level parent's mapping.
-                                    layerInfoStruct parent = getParentCatogoryId(info);
+                                    layerInfoStruct parent = getRootCategoryInfo(info);
 
                                     Dictionary<object, string> mappingValues = revitMappings.getStringsFor(context);
 
@@ -771,7 +771,7 @@ namespace RevitToDWG
 
                 bool bLayerStandardHasOmittableComponents = Utils.bLayerStandardHasOmittableComponents(lstd);
 
-                bool bDoNotProceed = false;
+                bool bValueFound = false;
 
                 List<bool> bCompsUsed = Utils.compsUsed(layerName, lstd);
 
@@ -800,7 +800,7 @@ namespace RevitToDWG
                         LayerStandard.values values = comp.getValues();
 
                         correctVal = "";
-                        bDoNotProceed = false;
+                        bValueFound = false;
 
                         // Once the cursor passes the end of the name, later components get an
                         // empty parsed value.
@@ -825,7 +825,7 @@ namespace RevitToDWG
                                     {
                                         // The last omittable component counts as present only when
                                         // its delimiter and exactly its length remain in the name.
-                                        bDoNotProceed = (layerName.Length == layerNameRun + 1 + comp.getLength());
+                                        bValueFound = (layerName.Length == layerNameRun + 1 + comp.getLength());
                                     }
                                     else
                                     {
@@ -834,23 +834,23 @@ namespace RevitToDWG
                                             indexOf = layerName.IndexOf(delimiter, layerNameRun + 1);
                                             if (indexOf != -1)
                                             {
-                                                bDoNotProceed = (((indexOf - layerNameRun - 1) == maxLen));
+                                                bValueFound = (((indexOf - layerNameRun - 1) == maxLen));
                                             }
                                             else
                                             {
                                                 indexOf = layerName.IndexOf('?', layerNameRun + 1);
                                                 if (indexOf != -1)
                                                 {
-                                                    bDoNotProceed = (((indexOf - layerNameRun - 1) == maxLen));
+                                                    bValueFound = (((indexOf - layerNameRun - 1) == maxLen));
                                                 }
                                                 else
-                                                    bDoNotProceed = ((layerName.Length - layerNameRun - 1) == maxLen);
+                                                    bValueFound = ((layerName.Length - layerNameRun - 1) == maxLen);
                                             }
 
                                         }
                                     }
 
-                                    if (bDoNotProceed)
+                                    if (bValueFound)
                                     {
                                         if (compIndex == compCnt - 1)
                                         {
@@ -896,7 +896,7 @@ namespace RevitToDWG
                                 // delimiter.
                                 if (layerName.Length > layerNameRun)
                                 {
-                                    bDoNotProceed = true;
+                                    bValueFound = true;
 
                                     // For the last component, the value runs to the end of the
                                     // name, unless the name ends with the delimiter. In that case
@@ -1001,12 +1001,12 @@ namespace RevitToDWG
 
                                         combo.Enabled = true;                                        
 
-                                        // bDoNotProceed is set only in the omittable fixed-size
+                                        // bValueFound is set only in the omittable fixed-size
                                         // branch, where it means the value was found. If it was
                                         // not found, the combo shows the missing marker.
                                         if (isOmittable)
                                         {
-                                            if (!bDoNotProceed)
+                                            if (!bValueFound)
                                                 combo.Text = textMissing;
                                             else
                                                 selectComboBoxItem(combo, correctVal);
@@ -1043,7 +1043,7 @@ namespace RevitToDWG
                                     combo.Enabled = true;
                                     if (isOmittable)
                                     {
-                                        if (bDoNotProceed)
+                                        if (bValueFound)
                                         {
                                             selectComboBoxItem(combo, correctVal);
                                         }
