@@ -361,12 +361,12 @@ namespace RevitToDWG
       // used for the file name. That flag must still name the side the grid was showing when the
       // edits were made.
       if( bParDoorWinAssignmentsMod ) {
-        string strMsg2 = radioDoor.Checked
+        string sideName = radioDoor.Checked
           ? rm.GetString( "NAME_DOORS", curCulture )
           : rm.GetString( "NAME_WINDOWS", curCulture );
-        DialogResult resMsgForm1 = Utils.MsgYesNoForm1( "PAR_DOOR_WIN_MOD", strMsg2, true );
+        DialogResult answer = Utils.MsgYesNoForm1( "PAR_DOOR_WIN_MOD", sideName, true );
         List<String> headerStrings = new List<string>() { "Parameter", "Del", "Parameter2", "Attribute" };
-        if( resMsgForm1 == DialogResult.Yes ) {
+        if( answer == DialogResult.Yes ) {
           Utils.saveAssignments( headerStrings,
             ref dgDoorWin,
             (bCurParDisplayDoorWinIsDoor) ? fnDoorPars : fnWinPars,
@@ -396,7 +396,7 @@ namespace RevitToDWG
       // get list of parameters
       List<string> parameterList = new List<string>();
       List<string> attributeList = new List<string>();
-      List<List<string>> lstLstStr = new List<List<string>>();
+      List<List<string>> columnChoices = new List<List<string>>();
 
       getParametersList(
         doorWinCategory,
@@ -419,11 +419,11 @@ namespace RevitToDWG
 
       // Each inner list holds the combo choices for one grid column, in order: parameter 1,
       // separator, parameter 2, attribute. These match the four headers set below.
-      lstLstStr.Add( parameterList );
+      columnChoices.Add( parameterList );
       List<string> manipulationList = new List<string>() { " ", ",", ";", "/", "_", "-" };
-      lstLstStr.Add( manipulationList );
-      lstLstStr.Add( parameterList );
-      lstLstStr.Add( attributeList );
+      columnChoices.Add( manipulationList );
+      columnChoices.Add( parameterList );
+      columnChoices.Add( attributeList );
 
       bInInit = true;
 
@@ -433,7 +433,7 @@ namespace RevitToDWG
 
       if( !FillComboBoxGrid(
         ref dgDoorWin,
-        lstLstStr,
+        columnChoices,
         (radioDoor.Checked == false) ? dtWinPars : dtDoorPars,
         ref unsusedParameterAttAssignments ) ) {
         // The caller's bInInit comes back here too, so the tab's change handlers keep working.

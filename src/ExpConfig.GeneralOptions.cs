@@ -59,12 +59,12 @@ namespace RevitToDWG {
             comboLayouts.Items.Add(useViewName);
             // Real layouts start at index 2 because the two special entries take indices 0 and 1;
             // e.g. the third template layout lands at index 4.
-            int layoutIndex = -1, i1 = 2;
+            int layoutIndex = -1, comboIndex = 2;
             foreach (string lyt in layoutsList) {
                 // check whether the actual layout name is the current layout setting
-                if (lyt.CompareTo(layoutName) == 0) layoutIndex = i1;
+                if (lyt.CompareTo(layoutName) == 0) layoutIndex = comboIndex;
                 comboLayouts.Items.Add(lyt);
-                i1++;
+                comboIndex++;
             }
             
             if (layoutIndex > -1) {
@@ -492,10 +492,10 @@ namespace RevitToDWG {
 
         // The event handlers are called after writting the FormClosedEventHandler in the corresponding delegate
         private void layerStdDlg_FormClosed(object sender, FormClosedEventArgs e) {
-            LayerStdDlg aux = (LayerStdDlg)sender;
-            if (aux.DialogResult == DialogResult.OK) {
+            LayerStdDlg dlg = (LayerStdDlg)sender;
+            if (dlg.DialogResult == DialogResult.OK) {
                 // Only a newly created standard changes the list, so edits do not reload it.
-                if (aux.isCreate()) {
+                if (dlg.isCreate()) {
                     loadLayerStandards();
                 }
             }
@@ -608,10 +608,10 @@ namespace RevitToDWG {
                 return;
             }
 
-            string lstdPath1 = basepath + "\\" + lstdName;
+            string oldPath = basepath + "\\" + lstdName;
             string newPath = basepath + "\\" + newName;
             try {
-                System.IO.Directory.Move(lstdPath1, newPath);
+                System.IO.Directory.Move(oldPath, newPath);
             } catch {
                 bSuccess = false;
                 System.IO.File.Move(newPathFile, lstdPathFile);

@@ -381,7 +381,7 @@ namespace RevitToDWG
                     if (ret != DialogResult.Yes) return;
                 }
 
-                bool bCanColonize = true;
+                bool bCanWrite = true;
                 try
                 {
                     // Reading the ACL serves as the access probe; only UnauthorizedAccessException
@@ -390,13 +390,13 @@ namespace RevitToDWG
                 }
                 catch (UnauthorizedAccessException)
                 {
-                    bCanColonize = false;
+                    bCanWrite = false;
                 }
                 catch (PlatformNotSupportedException)
                 {
                     // No access control lists on this platform (Mono): nothing to read.
                 }
-                if (!bCanColonize)
+                if (!bCanWrite)
                 {
                     Utils.MsgFormatString("DIR_NO_WRITE_ACCESS", path);
                     return;

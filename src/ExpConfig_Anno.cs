@@ -285,8 +285,8 @@ namespace RevitToDWG
 
             // When sender is not a TabPage (a direct call), the early return is skipped and the
             // tab is always rebuilt.
-            TabPage thisO = sender as TabPage;
-            if (thisO != null)
+            TabPage tabPage = sender as TabPage;
+            if (tabPage != null)
             {
                 iCurTab = (tabs) propSheet.SelectedIndex;
                 // Entering the symbols tab again from itself does not rebuild the tree, so unsaved
@@ -339,12 +339,12 @@ namespace RevitToDWG
                 categoriesSorted.Add(catName);
 
                 // Create only the category node - the rest will created on the fly
-                FilteredElementCollector cl2
+                FilteredElementCollector instanceCollector
                   = new FilteredElementCollector(dbDoc).OfCategoryId(curCat.Id).OfClass(typeof(FamilyInstance));
-                FilteredElementIterator fit2 = cl2.GetElementIterator();
-                while (fit2.MoveNext())
+                FilteredElementIterator instanceIter = instanceCollector.GetElementIterator();
+                while (instanceIter.MoveNext())
                 {
-                    Element elem = fit2.Current;
+                    Element elem = instanceIter.Current;
                     Type t = elem.GetType();
                     string name = t.Name;
                     // Only exact FamilyInstance elements give a family and type name; any other
@@ -521,7 +521,7 @@ namespace RevitToDWG
                             continue ;
                         }
                         if (curCat == null) continue;
-                        string fFamily = curCat.Name;
+                        string replacementName = curCat.Name;
 
 
                         // For each category, the replacement categories are counted by how many
@@ -529,7 +529,7 @@ namespace RevitToDWG
                         // single entry with Count 2.
                         if (!dictCategoryReplacements.ContainsKey(catName))
                         {
-                            CatetoryReplacement rep = new CatetoryReplacement(fFamily, 1);
+                            CatetoryReplacement rep = new CatetoryReplacement(replacementName, 1);
                             dictCategoryReplacements.Add(catName, new List<CatetoryReplacement>() { rep });
                         }
                         else
@@ -540,7 +540,7 @@ namespace RevitToDWG
                             for (int iReplName = 0; iReplName < catRepList.Count; iReplName++)
                             {
                                 CatetoryReplacement rep = catRepList[iReplName];
-                                if (rep.Name == fFamily)
+                                if (rep.Name == replacementName)
                                 {
                                     iList = iReplName;
                                     break;
@@ -552,7 +552,7 @@ namespace RevitToDWG
                             }
                             else
                             {
-                                CatetoryReplacement NewRep = new CatetoryReplacement(fFamily, 1);
+                                CatetoryReplacement NewRep = new CatetoryReplacement(replacementName, 1);
                                 catRepList.Add(NewRep);
                             }
                             // The list is sorted by the CatetoryReplacement type's own comparison,
@@ -800,7 +800,7 @@ namespace RevitToDWG
 
         private bool ShowParameterAttributeAssignments()
         {
-            string type, attrName, annoDefinition;
+            string type, blockName, annoDefinition;
             string curDir = ReviToDWG_App.configManager.getCurConfigDir();
             Category curCat;
             bool bOK = false;
@@ -824,15 +824,15 @@ namespace RevitToDWG
             getParametersList(null, curCat,out curlist, false);
 
             // The block is the first column (cell 3 holds the category).
-            attrName = r.Cells[0].Value.ToString();
-            if (!AcadUtils.getAttributesList(attrName, out plist))
+            blockName = r.Cells[0].Value.ToString();
+            if (!AcadUtils.getAttributesList(blockName, out plist))
             {
-                Utils.MsgFormatString("EXP_COMF_SYMB_STATUS_NO_ATTLIST", attrName);
+                Utils.MsgFormatString("EXP_COMF_SYMB_STATUS_NO_ATTLIST", blockName);
                 return false;
             }
             if (plist.Count == 0)
             {
-                Utils.MsgFormatString("EXP_COMF_SYMB_STATUS_NO_ATTLIST", attrName);
+                Utils.MsgFormatString("EXP_COMF_SYMB_STATUS_NO_ATTLIST", blockName);
                 return false;
             }
             // The four lists line up with the grid columns: first parameter, separator, second
