@@ -163,7 +163,7 @@ namespace RevitToDWG
             sOriginal = sParent = "";
             treeLayer.Nodes.Clear();
             treeLayer.ShowLines = true;
-            bool bSkipSorting;
+            bool bTopLevel;
 
             TreeNode[] types = new TreeNode[]{
                     new TreeNode(rm.GetString("CAT_TYPE_MODEL", curCulture)),
@@ -231,7 +231,7 @@ namespace RevitToDWG
                 // special type gets its own localized node name so the rows stay separate.
                 if (catId == (int)BuiltInCategory.OST_Walls)
                 {
-                    bSkipSorting = true;
+                    bTopLevel = true;
                     switch (specialType)
                     {
                         case (int)LayerAssignment.rowsSpecial.notSpecial:
@@ -253,8 +253,8 @@ namespace RevitToDWG
                 }
                 else
                 {
-                    bSkipSorting = c.Parent == null;
-                    if (bSkipSorting)
+                    bTopLevel = c.Parent == null;
+                    if (bTopLevel)
                     {
                         sOriginal = c.Name;
                     }
@@ -288,7 +288,7 @@ namespace RevitToDWG
 
                 // Top-level categories become the parent for rows that follow; catTrees keeps the
                 // first node per name, so a later duplicate name gets no children.
-                if (bSkipSorting)
+                if (bTopLevel)
                 {
                     TreeNode newNode = new TreeNode(sOriginal);
                     newNode.Tag = li;
@@ -371,9 +371,9 @@ namespace RevitToDWG
                 if (!category_CategoryTypeToLayerTable_CategoryType.ContainsKey(categoryType)) continue;
                 categoryType = category_CategoryTypeToLayerTable_CategoryType[categoryType];
 
-                bSkipSorting = c.Parent == null;
+                bTopLevel = c.Parent == null;
 
-                if (bSkipSorting)
+                if (bTopLevel)
                 {
                     sOriginal = c.Name;
                 }
@@ -439,7 +439,7 @@ namespace RevitToDWG
         private void createLayerCatAssignments(ref System.Data.DataTable layerAssignmentTable)
         {
             String sOriginal = "";
-            Boolean bNoSorting;
+            Boolean bTopLevel;
             // Only the first row per layer name and per category name is kept in the dictionaries;
             // later duplicates are ignored.
             foreach (DataRow dr in layerAssignmentTable.Rows)
@@ -461,7 +461,7 @@ namespace RevitToDWG
 
                 if (intId == (int)BuiltInCategory.OST_Walls)
                 {
-                    bNoSorting = true;
+                    bTopLevel = true;
                     switch (specialLayer)
                     {
                         case (int)LayerAssignment.rowsSpecial.notSpecial:
@@ -483,9 +483,9 @@ namespace RevitToDWG
                 }
                 else
                 {
-                    bNoSorting = c.Parent == null;
+                    bTopLevel = c.Parent == null;
                     // Subcategory rows are left out of these dictionaries entirely.
-                    if (!bNoSorting) continue;  // skip subcategories. They will be added separetly
+                    if (!bTopLevel) continue;  // skip subcategories. They will be added separetly
                     sOriginal = c.Name;
                     if (sOriginal.Length == 0)
                     {
