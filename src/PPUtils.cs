@@ -115,7 +115,7 @@ namespace RevitToDWG
 					InternalDefinition definition = (InternalDefinition)par.Definition;
 					BuiltInParameter builtInParameter = definition.BuiltInParameter;
 					// A built-in id of -1 marks a parameter that is not built in.
-					if (((int)builtInParameter == -1) && (!par.IsShared))
+					if ((builtInParameter == BuiltInParameter.INVALID) && (!par.IsShared))
 						continue;
 				}
 				parameterSetAll.Insert(par);
@@ -149,7 +149,7 @@ namespace RevitToDWG
 					// or shared parameters. Project parameters will be rejected.
 					InternalDefinition definition = (InternalDefinition)par.Definition;
 					BuiltInParameter builtInParameter = definition.BuiltInParameter;
-					if (((int)builtInParameter == -1) && (!par.IsShared))
+					if ((builtInParameter == BuiltInParameter.INVALID) && (!par.IsShared))
 						continue;
 				}
 				parametersForType.Insert(par);
