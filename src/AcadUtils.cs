@@ -803,9 +803,7 @@ namespace RevitToDWG
                     // Open the BlockTable
                     BlockTable accBlkTbl = trans.GetObject(curDb.BlockTableId, OpenMode.ForWrite) as BlockTable;
 
-                    string strBlockName = strInsertBlockName;
-
-                    ObjectId idNew = PPUtils.insertBlockIntoDwg(dwgToBeInserted, strBlockName, false, ref accBlkTbl, ref curDb);
+                    ObjectId idNew = PPUtils.insertBlockIntoDwg(dwgToBeInserted, strInsertBlockName, false, ref accBlkTbl, ref curDb);
 
 
                     BlockTableRecord btrTarget = (BlockTableRecord)trans.GetObject(accBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite);

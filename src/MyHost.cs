@@ -159,8 +159,7 @@ namespace RevitToDWG
 
         public override bool IsUrl(string filePath)
         {
-            bool isURL = base.IsUrl(filePath);
-            return isURL;
+            return base.IsUrl(filePath);
         }
 
         public override void LoadApplication(
@@ -202,8 +201,7 @@ namespace RevitToDWG
         {
             get 
             { 
-                ModelerFlavor flavor = base.ModelerFlavor;
-                return flavor; 
+                return base.ModelerFlavor; 
             }
         }
 

@@ -471,10 +471,9 @@ namespace RevitToDWG
 			// the parameter name itself becomes the tag.
 			foreach (AttributeReference att in attsList)
 			{
-				AttributeReference mAtt = att;
 				String skey = "";
 				attName = "";
-				String textString = mAtt.TextString;
+				String textString = att.TextString;
 				bFound = false;
 
 				// Optimized version.
@@ -524,7 +523,7 @@ namespace RevitToDWG
 
 				// The new value of the attribute.
 
-				mAtt.Tag = attName;
+				att.Tag = attName;
 			}
 
 			// When every text matched some value, the tags are final and attributes without an
@@ -568,7 +567,6 @@ namespace RevitToDWG
 						attIndex = 0;
 						foreach (AttributeReference att in attsList)
 						{
-							AttributeReference mAtt = att;
 							if (!attsUnassignedIndex.Contains(attIndex))
 							{
 								attIndex++;
@@ -577,7 +575,7 @@ namespace RevitToDWG
 
 							// We try to find this index in the text string.
 
-							String textString = mAtt.TextString;
+							String textString = att.TextString;
 							mindex = textString.IndexOf(val1);
 							if (mindex == -1)
 							{
@@ -593,7 +591,7 @@ namespace RevitToDWG
 								continue;
 							}
 
-							mAtt.Tag = nattName;
+							att.Tag = nattName;
 							bFound = true;
 
 							break;
@@ -616,15 +614,14 @@ namespace RevitToDWG
 			attIndex = 0;
 			foreach (AttributeReference att in attsList)
 			{
-				AttributeReference mAtt = att;
 				// Attributes still without a tag get UNKNOWN0, UNKNOWN1, … in list order, so each
 				// tag stays distinct.
-				if (mAtt.Tag.Length == 0)
+				if (att.Tag.Length == 0)
 				{
 					if (!attsUnassigned.Contains(attIndex))
 						attsUnassigned.Add(attIndex);
 
-					mAtt.Tag = "UNKNOWN" + countUnassignedAttributes.ToString();
+					att.Tag = "UNKNOWN" + countUnassignedAttributes.ToString();
 					countUnassignedAttributes++;
 				}
 				attIndex++;
@@ -1038,10 +1035,9 @@ namespace RevitToDWG
 				bFound = false;
 				foreach (String s in layers)
 				{
-					String mstring = s;
 					// Names are compared without regard to case, so the list holds each name once.
 					// Empty projection or cut names are never added.
-					if (mstring.ToUpper().CompareTo(mInfo.LayerName.ToUpper()) == 0)
+					if (s.ToUpper().CompareTo(mInfo.LayerName.ToUpper()) == 0)
 					{
 						bFound = true;
 						break;
@@ -1051,8 +1047,7 @@ namespace RevitToDWG
 				bFound = false;
 				foreach (String s in layers)
 				{
-					String mstring = s;
-					if (mstring.ToUpper().CompareTo(mInfo.CutLayerName.ToUpper()) == 0)
+					if (s.ToUpper().CompareTo(mInfo.CutLayerName.ToUpper()) == 0)
 					{
 						bFound = true;
 						break;

@@ -80,9 +80,7 @@ namespace Acad_BlockUtils_Ext {
                         bool same = true;
 
                         foreach (string att in attributes) {
-                            string att2 = att;
-
-                            if (!foundAttributes.Contains(att2)) {
+                            if (!foundAttributes.Contains(att)) {
                                 same = false;
                                 break;
                             }
@@ -153,13 +151,11 @@ namespace Acad_BlockUtils_Ext {
             Vector3d delta = new Vector3d(0.0, -0.0135, 0.0);
 
             foreach (string att in attributes) {
-                string att2 = att;
-
                 AttributeDefinition ad = new AttributeDefinition();
 
                 ad.SetDatabaseDefaults();
-                ad.Tag = att2;
-                ad.Prompt = att2;
+                ad.Tag = att;
+                ad.Prompt = att;
                 ad.Layer = layer;
                 ad.Position = pos;
                 
