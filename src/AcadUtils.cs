@@ -882,7 +882,7 @@ namespace RevitToDWG
                                     // Step through each object in paper space
                                     foreach (ObjectId acObjId in thisBT)
                                     {
-                                        DBObject obj = (DBObject)ext_extTrans.GetObject(acObjId, OpenMode.ForRead);
+                                        DBObject obj = ext_extTrans.GetObject(acObjId, OpenMode.ForRead);
                                         Autodesk.AutoCAD.Runtime.RXClass oRxClass = obj.GetRXClass();
                                         string dxfName = oRxClass.DxfName;
                                         if (dxfName.CompareTo("VIEWPORT") == 0)
