@@ -8,7 +8,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 
 using System.Windows.Forms;
-using System.Linq;
 using System.Reflection;
 
 using BlockTable = Autodesk.AutoCAD.DatabaseServices.BlockTable;
