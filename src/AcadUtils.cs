@@ -1052,8 +1052,8 @@ namespace RevitToDWG
 
 
 
-                                double heightBlock = extMax.MaxPoint.X - extMax.MinPoint.X;
-                                double widthBlock = extMax.MaxPoint.Y - extMax.MinPoint.Y;
+                                double widthBlock = extMax.MaxPoint.X - extMax.MinPoint.X;
+                                double heightBlock = extMax.MaxPoint.Y - extMax.MinPoint.Y;
 
 
 
@@ -1075,9 +1075,8 @@ namespace RevitToDWG
 
 
                                 vptPaperspace.ViewCenter = new Point2d(ptPrevCenter.X, ptPrevCenter.Y);
-                                // The view height is set to the Y span of the contents. The
-                                // variable names have X and Y the other way round.
-                                vptPaperspace.ViewHeight = widthBlock;
+                                // The view height is set to the Y span of the contents.
+                                vptPaperspace.ViewHeight = heightBlock;
                                 vptPaperspace.UpdateDisplay();
 
 
