@@ -157,7 +157,7 @@ namespace RevitToDWG
         /// </summary>
         public static bool getBlockListFromTemplate(out List<string> blocksList)
         {
-            bool bIsModel = false;
+            bool bReturn = false;
 
             var curSetting = ReviToDWG_App.configManager.GetCurSetting();
 
@@ -214,8 +214,8 @@ namespace RevitToDWG
                 } // trans
             }//using
 
-            bIsModel = blocksList.Count > 0;
-            return bIsModel;
+            bReturn = blocksList.Count > 0;
+            return bReturn;
         }
        
         /// <summary>
