@@ -909,7 +909,7 @@ namespace RevitToDWG
 
 
                                         ObjectId ext_curLayoutBlkId = ext_curLayout.BlockTableRecordId;
-                                        BlockTableRecord ext_curLaytouBlockTableRecord = (BlockTableRecord)trans.GetObject(ext_curLayoutBlkId, OpenMode.ForRead);
+                                        BlockTableRecord ext_curLayoutBlockTableRecord = (BlockTableRecord)trans.GetObject(ext_curLayoutBlkId, OpenMode.ForRead);
 
                                         Matrix3d mat = Matrix3d.Scaling(scaleFactor, new Point3d(0, 0, 0));
 
@@ -918,7 +918,7 @@ namespace RevitToDWG
                                         IdMapping idmapOldToNew = new IdMapping();
                                         // DuplicateRecordCloning.Ignore keeps existing records of the
                                         // target when names collide.
-                                        ext_extDb.WblockCloneObjects(objIdsVpt, ext_curLaytouBlockTableRecord.ObjectId, idmapOldToNew, DuplicateRecordCloning.Ignore, false);
+                                        ext_extDb.WblockCloneObjects(objIdsVpt, ext_curLayoutBlockTableRecord.ObjectId, idmapOldToNew, DuplicateRecordCloning.Ignore, false);
 
                                         //scale:
                                         foreach (ObjectId objtIdFirstNew in objIdsVpt)
@@ -937,7 +937,7 @@ namespace RevitToDWG
                                         ObjectId idVPToRemove = ObjectId.Null;
                                         // Only the first viewport found in the target layout is
                                         // erased, and it is removed after the clone has been added.
-                                        foreach (ObjectId objId in ext_curLaytouBlockTableRecord)
+                                        foreach (ObjectId objId in ext_curLayoutBlockTableRecord)
                                         {
                                             Entity obj = trans.GetObject(objId, OpenMode.ForWrite) as Entity;
                                             Autodesk.AutoCAD.Runtime.RXClass oRxClass = obj.GetRXClass();
@@ -1014,9 +1014,9 @@ namespace RevitToDWG
 
 
                                 ObjectId ext_curLayoutBlkId = ext_curLayout.BlockTableRecordId;
-                                BlockTableRecord ext_curLaytouBlockTableRecord = (BlockTableRecord)trans.GetObject(ext_curLayoutBlkId, OpenMode.ForRead);
+                                BlockTableRecord ext_curLayoutBlockTableRecord = (BlockTableRecord)trans.GetObject(ext_curLayoutBlkId, OpenMode.ForRead);
 
-                                foreach (ObjectId objtId in ext_curLaytouBlockTableRecord)
+                                foreach (ObjectId objtId in ext_curLayoutBlockTableRecord)
                                 {
 
                                     Entity objt = (Entity)trans.GetObject(objtId, OpenMode.ForWrite);
