@@ -1156,7 +1156,7 @@ namespace RevitToDWG
                         // get all the objects (all tabs are objects too), we will copy from external database 
                         // to current one via these object Ids
                         ObjectIdCollection idsToClone = new ObjectIdCollection();
-                        int sg = 0;
+                        int viewportCount = 0;
 
 
                         foreach (ObjectId id in extbtr)
@@ -1165,7 +1165,7 @@ namespace RevitToDWG
                             if ((obj.GetRXClass().DxfName == "VIEWPORT"))
                             {
                                 Viewport vp = obj as Viewport;
-                                sg++;
+                                viewportCount++;
                                 // Viewports with a non-zero lens length are left out only when a
                                 // target layout name is given.
                                 if (vp.LensLength != 0 && targetLayout.Length > 0)
@@ -1251,7 +1251,7 @@ namespace RevitToDWG
 
 
                                 //scale:
-                                int x = 0;
+                                int viewportsScaled = 0;
                                 foreach (ObjectId objtIdFirstNew in idsToClone)
                                 {
                                     ObjectId objtIdNew = new ObjectId();
@@ -1266,7 +1266,7 @@ namespace RevitToDWG
                                     {
                                         Viewport vpt = (Viewport)objt;
                                         vpt.TransformBy(mat);
-                                        x++;
+                                        viewportsScaled++;
                                     }
                                     else
                                     {
