@@ -339,16 +339,16 @@ namespace RevitToDWG
 
 			// Creates your database of block definition
 
-			using(Database destDb = new Database(false, true))
+			using(Database blockDb = new Database(false, true))
 			{
-				using (Transaction tr = destDb.TransactionManager.StartTransaction())
+				using (Transaction tr = blockDb.TransactionManager.StartTransaction())
 				{
 					// Loads drawing into the temporary blockDb
 
 					bool bSuccess = true;
 					try
 					{
-						destDb.ReadDwgFile(
+						blockDb.ReadDwgFile(
 								path
 								, FileOpenMode.OpenTryForReadShare
 								, false
@@ -374,15 +374,15 @@ namespace RevitToDWG
 						// DuplicateRecordCloning.Replace overwrites a definition of the same name
 						// that already exists.
 						IdMapping mapping = new IdMapping();
-						ObjectId sourceDb = destDb.BlockTableId;
-						BlockTable bt0 = tr.GetObject(sourceDb, OpenMode.ForRead) as BlockTable;
+						ObjectId blockTableId = blockDb.BlockTableId;
+						BlockTable bt0 = tr.GetObject(blockTableId, OpenMode.ForRead) as BlockTable;
 						ObjectIdCollection AcObjIdColl = new ObjectIdCollection();
 						if (bt0.Has(blockName))
 						{
 							AcObjIdColl.Add(bt0[blockName]);
 							try
 							{
-								destDb.WblockCloneObjects(
+								blockDb.WblockCloneObjects(
 										AcObjIdColl
 										, bt.Id
 										, mapping
@@ -411,7 +411,7 @@ namespace RevitToDWG
 							// named blockName in db.
 							blockId = db.Insert(
 									blockName
-									, destDb
+									, blockDb
 									, false
 							);
 						}
