@@ -97,29 +97,29 @@ namespace Acad_BlockUtils_Ext {
 
 
             int nameIndex = 0;
-            string anon = "";
+            string newName = "";
 
             // Tries suffixes 001 through 999 and takes the first unused one, so gaps left by
             // deleted blocks are reused.
             while (nameIndex < 999) {
                 nameIndex++;
                 // Format "00#" pads to three digits, for example 7 gives "007" and 42 gives "042".
-                string name2 = prefix + nameIndex.ToString("00#");
+                string candidateName = prefix + nameIndex.ToString("00#");
 
-                if (!bt.Has(name2)) {
-                    anon = name2;
+                if (!bt.Has(candidateName)) {
+                    newName = candidateName;
                     break;
                 }
             }
 
 
             // When all 999 names are taken, no block is created and ObjectId.Null is returned.
-            if (anon.Length == 0) return returnId;
+            if (newName.Length == 0) return returnId;
 
             bt.UpgradeOpen();
 
             BlockTableRecord rec = new BlockTableRecord();
-            rec.Name = anon;
+            rec.Name = newName;
             returnId = bt.Add(rec);
             trans.AddNewlyCreatedDBObject(rec, true);
 
