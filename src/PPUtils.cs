@@ -658,12 +658,12 @@ namespace RevitToDWG
 				//
 				if (wall.WallType.Kind == WallKind.Basic)
 				{
-					ICollection<ElementId> faces = wall.GetMaterialIds(false);
-					if (faces.Count == 0)
+					ICollection<ElementId> materialIds = wall.GetMaterialIds(false);
+					if (materialIds.Count == 0)
 						return "";
 
 					mMaterial = doc.Document.GetElement(
-							faces.ElementAt<ElementId>(0)) as Material;
+							materialIds.ElementAt<ElementId>(0)) as Material;
 					if (mMaterial != null)
 					{
 						// The material class is returned, not the material name.
