@@ -71,10 +71,10 @@ namespace RevitToDWG
             }
 
             // Search fonts in system folder
-            string windows = Environment.GetEnvironmentVariable("SystemRoot") + "\\Fonts\\";
-            if (File.Exists(windows + fileName))
+            string systemFonts = Environment.GetEnvironmentVariable("SystemRoot") + "\\Fonts\\";
+            if (File.Exists(systemFonts + fileName))
             {
-                return windows + fileName;
+                return systemFonts + fileName;
             }
 
             string localFonts = path + "\\Fonts\\";
