@@ -108,8 +108,6 @@ namespace RevitToDWG
         /// </summary>
         private void dgv_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
-            var rowIndex = e.RowIndex;
-            var columnIndex = e.ColumnIndex;
         }
 
         /// <summary>
@@ -342,7 +340,6 @@ namespace RevitToDWG
             var allCols = Enum.GetValues(typeof(dlgcols)).Cast<dlgcols>();
             foreach (var col in allCols)
             {
-                String colName = Enum.GetName(typeof(dlgcols), col);
                 switch (col)
                 {
                     case dlgcols.Component:
@@ -438,7 +435,6 @@ namespace RevitToDWG
                     }
                     foreach (var col in cols)
                     {
-                        String colName = Enum.GetName(typeof(dlgcols), col);
                         DataGridViewCell dgc = dgv.Rows[r].Cells[(int)col];
                         switch (col)
                         {
