@@ -367,8 +367,7 @@ namespace RevitToDWG
                         var cmbCCol = new DataGridViewComboBoxColumn();
                         foreach (String c in contextList)
                         {
-                            var cstr = c;
-                            cmbCCol.Items.Add(cstr);
+                            cmbCCol.Items.Add(c);
                         }
                         dgv.Columns.Add(cmbCCol);
                         break;
@@ -376,8 +375,7 @@ namespace RevitToDWG
                         var cmbPCol = new DataGridViewComboBoxColumn();
                         foreach (String p in valuesList)
                         {
-                            var pstr = p;
-                            cmbPCol.Items.Add(pstr);
+                            cmbPCol.Items.Add(p);
                         }
                         dgv.Columns.Add(cmbPCol);
                         break;
@@ -426,7 +424,7 @@ namespace RevitToDWG
                            ? lsc.getValues()
                            : LayerStandard.values.Any;
                     bool algorithm = layerStandard.hasColumn(LayerStandard.cols.Automatic)
-                           ? (bool)((lsc.isAutomatic()))
+                           ? lsc.isAutomatic()
                            : false;
                     // If several components are flagged structural, the last one wins.
                     if (layerStandard.hasColumn(LayerStandard.cols.Structural) && lsc.isStructural())
@@ -610,11 +608,10 @@ namespace RevitToDWG
                         layerStandard.getStructuralComponentData(out structDataTable);
                     values = valuesList.IndexOf(dgv.Rows[i].Cells[7].Value.ToString());
                     var layerType = (LayerStandard.values)values;
-                    var cname = LayerStandard.structuraltablecolumns.OnOff.ToString();
                     // Row 0 always holds the structural value (OnOff "True") and row 1 the
                     // non-structural one ("False"). comboBoxStructural_SelectedIndexChanged reads
                     // rows by the OnOff flag, so both places must keep this pairing.
-                    structDataTable.Rows[0][cname] = "True";
+                    structDataTable.Rows[0][LayerStandard.structuraltablecolumns.OnOff.ToString()] = "True";
                     structDataTable.Rows[0][LayerStandard.structuraltablecolumns.Layerstandard.ToString()]
                         = layerType.Equals(LayerStandard.values.FixedList)
                         ? ((ComboBoxItem)comboBoxStructuralValue.SelectedItem).getVal()
@@ -628,7 +625,7 @@ namespace RevitToDWG
                 }
                 var allCols = Enum.GetValues(typeof(dlgcols)).Cast<dlgcols>();
                 string component = "";
-                string delimiter = ""; ;
+                string delimiter = "";
                 bool fixedLen = false;
                 bool omittable = false;
                 bool automatic = false;
@@ -897,9 +894,7 @@ namespace RevitToDWG
             {
                 if (dgv.CurrentCell is DataGridViewDisableCheckBoxCell)
                 {
-                    var colIndex = e.ColumnIndex;
-                    var cName = (dlgcols)colIndex;
-                    switch (cName)
+                    switch ((dlgcols)e.ColumnIndex)
                     {
                         case dlgcols.Automatic:
                             var cell = (DataGridViewDisableCheckBoxCell)dgv.CurrentCell;
