@@ -630,7 +630,7 @@ namespace RevitToDWG
                 bool omittable = false;
                 bool automatic = false;
                 bool invalidLen = false;
-                bool invalidDelim = true;
+                bool missingComponentName = true;
                 bool missingDelimiter = false;
                 bool missingContext = false;
                 bool missingValues = false;
@@ -643,7 +643,7 @@ namespace RevitToDWG
                         case dlgcols.Component:
                             dr[colName] = dgc != null && dgc.Value != null ? dgc.Value : "";
                             component = dr[colName].ToString();
-                            invalidDelim = component.Length == 0; // nome componente mancante
+                            missingComponentName = component.Length == 0; // nome componente mancante
                             break;
                         case dlgcols.Delimiter:
                             dr[colName] = dgc != null && dgc.Value != null ? dgc.Value : "";
@@ -700,7 +700,7 @@ namespace RevitToDWG
                     }
                 }
                 // gestione validazione formato
-                if (invalidDelim)    // nome componente mancante
+                if (missingComponentName)    // nome componente mancante
                 {
                     Utils.MsgFormatString("COMP_NAME_EMPTY", i.ToString());
                     return;
