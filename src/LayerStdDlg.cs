@@ -117,13 +117,13 @@ namespace RevitToDWG
         /// </summary>
         private void comboBoxStructural_SelectedIndexChanged(object sender, EventArgs e)
         {
-            var cstruct = comboBoxStructural.SelectedIndex > 0;
-            textBoxStructural.Enabled = cstruct;
-            textBoxNonStructural.Enabled = cstruct;
-            comboBoxStructuralValue.Visible = cstruct;
-            comboBoxNonStructuralValue.Visible = cstruct;
+            var structuralChosen = comboBoxStructural.SelectedIndex > 0;
+            textBoxStructural.Enabled = structuralChosen;
+            textBoxNonStructural.Enabled = structuralChosen;
+            comboBoxStructuralValue.Visible = structuralChosen;
+            comboBoxNonStructuralValue.Visible = structuralChosen;
 
-            if (!cstruct)
+            if (!structuralChosen)
             {
                 textBoxStructural.Text = "";
                 textBoxNonStructural.Text = "";
