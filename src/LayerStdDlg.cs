@@ -140,11 +140,11 @@ namespace RevitToDWG
                 bool fixedSize = Convert.ToBoolean(dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.FixedSize].Value);
                 string compName = Convert.ToString(dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.Component].Value);
                 string delimiter = Convert.ToString(dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.Delimiter].Value);
-                string vall = Convert.ToString(dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.Values].Value);
+                string valuesText = Convert.ToString(dgv.Rows[comboBoxStructural.SelectedIndex - 1].Cells[(int)dlgcols.Values].Value);
                 // The grid shows localized strings, so the enum is recovered by position in
                 // valuesList. That list must keep the LayerStandard.values order. An unknown
                 // string gives -1, which matches no case.
-                int values = valuesList.IndexOf(vall);
+                int values = valuesList.IndexOf(valuesText);
                 switch ((LayerStandard.values)values)
                 {
                     case LayerStandard.values.Any:
