@@ -304,8 +304,8 @@ namespace RevitToDWG
             comboBoxStructural.Items.Clear();
             // Items.Add returns the new item's index, so the none entry is index 0 and is the
             // default selection.
-            var defaultVal = comboBoxStructural.Items.Add(rm.GetString("LST_NONE", curCulture));
-            var index = defaultVal;
+            var addedIndex = comboBoxStructural.Items.Add(rm.GetString("LST_NONE", curCulture));
+            var index = addedIndex;
             foreach (DataGridViewRow dgvrow in dgv.Rows)
             {
                 if (dgvrow != null && dgvrow.Cells != null && dgvrow.Cells.Count > 0)
@@ -314,10 +314,10 @@ namespace RevitToDWG
                     if (cell != null && cell.Value != null)
                     {
                         var componentName = cell.Value.ToString();
-                        defaultVal = comboBoxStructural.Items.Add(componentName);
+                        addedIndex = comboBoxStructural.Items.Add(componentName);
                         if (componentName.Equals(previous))
                         {
-                            index = defaultVal;
+                            index = addedIndex;
                         }
                     }
                 }
