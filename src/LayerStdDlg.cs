@@ -423,7 +423,7 @@ namespace RevitToDWG
                     LayerStandard.values values = layerStandard.hasColumn(LayerStandard.cols.Values)
                            ? lsc.getValues()
                            : LayerStandard.values.Any;
-                    bool algorithm = layerStandard.hasColumn(LayerStandard.cols.Automatic)
+                    bool automatic = layerStandard.hasColumn(LayerStandard.cols.Automatic)
                            ? lsc.isAutomatic()
                            : false;
                     // If several components are flagged structural, the last one wins.
@@ -462,7 +462,7 @@ namespace RevitToDWG
                                     case LayerStandard.values.FixedList:
                                     case LayerStandard.values.ContextList:
                                         dcc.Enabled = true;
-                                        dcc.Value = algorithm;
+                                        dcc.Value = automatic;
                                         break;
                                     default:
                                         dcc.Enabled = false;
@@ -504,7 +504,7 @@ namespace RevitToDWG
                             case dlgcols.MappingBtn:
                                 dbc = (DataGridViewDisableButtonCell)dgc;
                                 dbc.Value = "...";
-                                dbc.Enabled = algorithm;
+                                dbc.Enabled = automatic;
                                 break;
                         }
                     }
