@@ -16,8 +16,7 @@ namespace RevitToDWG
         CultureInfo curCulture = ReviToDWG_App.GetCulture();
 
         /// <summary>
-        /// The values are grid column indexes. Renumbering or reordering them moves the columns,
-        /// and the bare indexes used elsewhere (0, 1, 6, 7) must then be changed by hand.
+        /// The values are grid column indexes. Renumbering or reordering them moves the columns.
         /// </summary>
         public enum dlgcols
         {
@@ -310,7 +309,7 @@ namespace RevitToDWG
             {
                 if (dgvrow != null && dgvrow.Cells != null && dgvrow.Cells.Count > 0)
                 {
-                    var cell = dgvrow.Cells[0];
+                    var cell = dgvrow.Cells[(int)dlgcols.Component];
                     if (cell != null && cell.Value != null)
                     {
                         var componentName = cell.Value.ToString();
@@ -529,15 +528,15 @@ namespace RevitToDWG
             // here, which includes the trailing new-row.
             for (int i = 0; i < dgv.Rows.Count; i++)
             {
-                if (dgv.Rows[i].Cells[0] == null)
+                if (dgv.Rows[i].Cells[(int)dlgcols.Component] == null)
                 {
                     continue;
                 }
-                if (dgv.Rows[i].Cells[0].Value == null)
+                if (dgv.Rows[i].Cells[(int)dlgcols.Component].Value == null)
                 {
                     continue;
                 }
-                var componentName = dgv.Rows[i].Cells[0].Value.ToString();
+                var componentName = dgv.Rows[i].Cells[(int)dlgcols.Component].Value.ToString();
                 if (componentNames.Contains(componentName))
                 {
                     Utils.MsgFormatString("COMP_NAME_DUPLICAT", componentName);
@@ -589,15 +588,15 @@ namespace RevitToDWG
             {
                 DataRow dr = datatable.NewRow();
                 // verifico se riga corrente (componente) e' strutturale
-                if (dgv.Rows[i].Cells[0] == null)
+                if (dgv.Rows[i].Cells[(int)dlgcols.Component] == null)
                 {
                     continue;
                 }
-                if (dgv.Rows[i].Cells[0].Value == null)
+                if (dgv.Rows[i].Cells[(int)dlgcols.Component].Value == null)
                 {
                     continue;
                 }
-                var componentName = dgv.Rows[i].Cells[0].Value.ToString();
+                var componentName = dgv.Rows[i].Cells[(int)dlgcols.Component].Value.ToString();
                 // The structural flag is stored as the string "True" or "False".
                 dr[LayerStandard.cols.Structural.ToString()] = componentName.Equals(comboBoxStructural.Text) ? "True" : "False";
                 // salvataggio layer strutturale
@@ -606,7 +605,7 @@ namespace RevitToDWG
                     // This is loaded here when no component change has loaded it yet.
                     if (structDataTable == null)
                         layerStandard.getStructuralComponentData(out structDataTable);
-                    values = valuesList.IndexOf(dgv.Rows[i].Cells[7].Value.ToString());
+                    values = valuesList.IndexOf(dgv.Rows[i].Cells[(int)dlgcols.Values].Value.ToString());
                     var layerType = (LayerStandard.values)values;
                     // Row 0 always holds the structural value (OnOff "True") and row 1 the
                     // non-structural one ("False"). comboBoxStructural_SelectedIndexChanged reads
@@ -922,14 +921,14 @@ namespace RevitToDWG
             var dgr = dgv.Rows[v.CurrentRow.Index];
             // Opening the mapping dialog needs the component name, context and length cells to be
             // filled.
-            if (dgr != null && dgr.Cells[0] != null && dgr.Cells[0].Value != null 
-                && dgr.Cells[6] != null && dgr.Cells[6].Value != null 
-                && dgr.Cells[1] != null && dgr.Cells[1].Value != null)
+            if (dgr != null && dgr.Cells[(int)dlgcols.Component] != null && dgr.Cells[(int)dlgcols.Component].Value != null 
+                && dgr.Cells[(int)dlgcols.Context] != null && dgr.Cells[(int)dlgcols.Context].Value != null 
+                && dgr.Cells[(int)dlgcols.Length] != null && dgr.Cells[(int)dlgcols.Length].Value != null)
             {
-                var compName = dgr.Cells[0].Value.ToString();
-                int index = contextList.IndexOf(dgr.Cells[6].Value.ToString());
+                var compName = dgr.Cells[(int)dlgcols.Component].Value.ToString();
+                int index = contextList.IndexOf(dgr.Cells[(int)dlgcols.Context].Value.ToString());
                 LayerStandard.context ctype = (LayerStandard.context)index;
-                int length = int.Parse(dgr.Cells[1].Value.ToString());
+                int length = int.Parse(dgr.Cells[(int)dlgcols.Length].Value.ToString());
                 DataTable values = layerStandard.getComponentValuesTable(compName);
                 // Material mappings are not edited from this dialog. Only a message is shown.
                 if (ctype == LayerStandard.context.Material)
@@ -960,10 +959,10 @@ namespace RevitToDWG
         {
             DataGridViewRow dgr = dgv.Rows[v.CurrentRow.Index];
             // As for the mappings, the component name and length cells must be filled.
-            if (dgr != null && dgr.Cells[0] != null && dgr.Cells[0].Value != null && dgr.Cells[1] != null && dgr.Cells[1].Value != null)
+            if (dgr != null && dgr.Cells[(int)dlgcols.Component] != null && dgr.Cells[(int)dlgcols.Component].Value != null && dgr.Cells[(int)dlgcols.Length] != null && dgr.Cells[(int)dlgcols.Length].Value != null)
             {
-                var compName = dgr.Cells[0].Value.ToString();
-                int length = int.Parse(dgr.Cells[1].Value.ToString());
+                var compName = dgr.Cells[(int)dlgcols.Component].Value.ToString();
+                int length = int.Parse(dgr.Cells[(int)dlgcols.Length].Value.ToString());
                 DataTable values = layerStandard.getComponentValuesTable(compName);
                 var dgc = v.CurrentRow.Cells[(int)dlgcols.Values];
                 var index = valuesList.IndexOf(dgc.Value.ToString());
@@ -992,7 +991,7 @@ namespace RevitToDWG
                         if (v.CurrentRow.Index > 0 && dgv.Rows[v.CurrentRow.Index - 1] != null)
                         {
                             DataGridViewRow dgrPrev = dgv.Rows[v.CurrentRow.Index - 1];
-                            String prevComponent = dgrPrev.Cells[0].Value.ToString();
+                            String prevComponent = dgrPrev.Cells[(int)dlgcols.Component].Value.ToString();
                             DataTable valuesPrev = layerStandard.getComponentValuesTable(prevComponent);
                             clvd.FormClosed += new FormClosedEventHandler(ContextListValuesDlg_FormClosed);
                             clvd.ContextValues = new List<string>();
