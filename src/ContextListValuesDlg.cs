@@ -55,9 +55,9 @@ namespace RevitToDWG
               {
                   DataRow row = this.dt.NewRow();
                   this.dt.Rows.Add(row);
-                  row[0] = (object)(dataGridViewRow.Cells[0] != null && dataGridViewRow.Cells[0].Value != null ? dataGridViewRow.Cells[0].Value.ToString() : "");
-                  row[1] = (object)dataGridViewRow.Cells[1].Value.ToString();
-                  row[2] = (object)(dataGridViewRow.Cells[2] != null && dataGridViewRow.Cells[2].Value != null ? dataGridViewRow.Cells[2].Value.ToString() : "");
+                  row[0] = dataGridViewRow.Cells[0] != null && dataGridViewRow.Cells[0].Value != null ? dataGridViewRow.Cells[0].Value.ToString() : "";
+                  row[1] = dataGridViewRow.Cells[1].Value.ToString();
+                  row[2] = dataGridViewRow.Cells[2] != null && dataGridViewRow.Cells[2].Value != null ? dataGridViewRow.Cells[2].Value.ToString() : "";
               }
           }
           this.DialogResult = DialogResult.OK;
