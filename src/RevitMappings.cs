@@ -112,11 +112,9 @@ namespace RevitToDWG
         private void getStatus(ref Dictionary<object, string> result)
         {
             string[] arr = new string[] { "EXISTING", "DEMOLISHED", "NEW", "TEMPORARY" };
-            string view;
             foreach (string phase in arr)
             {
-                view = phase;
-                result.Add(phase, ReviToDWG_App.rm.GetString("PHASE_" + view, ReviToDWG_App.curCulture));
+                result.Add(phase, ReviToDWG_App.rm.GetString("PHASE_" + phase, ReviToDWG_App.curCulture));
             }
         }
 
