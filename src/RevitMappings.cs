@@ -111,8 +111,8 @@ namespace RevitToDWG
         /// </summary>
         private void getStatus(ref Dictionary<object, string> result)
         {
-            string[] arr = new string[] { "EXISTING", "DEMOLISHED", "NEW", "TEMPORARY" };
-            foreach (string phase in arr)
+            string[] phases = new string[] { "EXISTING", "DEMOLISHED", "NEW", "TEMPORARY" };
+            foreach (string phase in phases)
             {
                 result.Add(phase, ReviToDWG_App.rm.GetString("PHASE_" + phase, ReviToDWG_App.curCulture));
             }
