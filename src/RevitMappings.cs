@@ -183,10 +183,10 @@ namespace RevitToDWG
 
             string revitType;
             int intID;
-            foreach (ElementType revitType_ in types)
+            foreach (ElementType elementType in types)
             {
-                revitType = revitType_.Name;
-                intID = revitType_.Id.IntegerValue;
+                revitType = elementType.Name;
+                intID = elementType.Id.IntegerValue;
                 if (result.ContainsKey(intID))
                     continue;
 
