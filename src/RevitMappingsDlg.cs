@@ -105,14 +105,14 @@ namespace RevitToDWG
             mappingTable = layerStandard.getMappingTable(this.component);
             if (mappingTable != null)
             {
-                string col_1 = Enum.GetName(typeof(LayerStandard.mappintablecolumns), LayerStandard.mappintablecolumns.Layerstandard);
-                string col_2 = Enum.GetName(typeof(LayerStandard.mappintablecolumns), LayerStandard.mappintablecolumns.Revit);
+                string layerStdColumn = Enum.GetName(typeof(LayerStandard.mappintablecolumns), LayerStandard.mappintablecolumns.Layerstandard);
+                string revitColumn = Enum.GetName(typeof(LayerStandard.mappintablecolumns), LayerStandard.mappintablecolumns.Revit);
                 string revit  = null;               
                 string existing = null;
                 foreach (DataRow dr in mappingTable.Rows)
                 {
-                    layerStd = dr[col_1].ToString();
-                    revit = dr[col_2].ToString();
+                    layerStd = dr[layerStdColumn].ToString();
+                    revit = dr[revitColumn].ToString();
                     // When an item appears in more than one saved row, only the first row is kept.
                     if (!(mappingsDict.TryGetValue(revit, out existing) && existing != null))
                     {
@@ -320,18 +320,18 @@ namespace RevitToDWG
         {
             if (this.componentValuesTable != null)
             {
-                string col_1 = Enum.GetName(typeof(LayerStdListValuesDlg.cols), LayerStdListValuesDlg.cols.Value);
-                string col_2 = Enum.GetName(typeof(LayerStdListValuesDlg.cols), LayerStdListValuesDlg.cols.Desc);
+                string valueColumn = Enum.GetName(typeof(LayerStdListValuesDlg.cols), LayerStdListValuesDlg.cols.Value);
+                string descColumn = Enum.GetName(typeof(LayerStdListValuesDlg.cols), LayerStdListValuesDlg.cols.Desc);
 
-                if (componentValuesTable.Columns.Contains(col_1) && componentValuesTable.Columns.Contains(col_2))
+                if (componentValuesTable.Columns.Contains(valueColumn) && componentValuesTable.Columns.Contains(descColumn))
                 {
                     foreach (DataRow dr in this.componentValuesTable.Rows)
                     {
                         DataGridViewRow row = new DataGridViewRow();
                         int index = dgvLayerStd.Rows.Add(row);
-                        string value = dr[col_1].ToString();
+                        string value = dr[valueColumn].ToString();
                         dgvLayerStd.Rows[index].Cells[0].Value = value;
-                        dgvLayerStd.Rows[index].Cells[1].Value = dr[col_2].ToString();
+                        dgvLayerStd.Rows[index].Cells[1].Value = dr[descColumn].ToString();
                     }
                 }
             }
@@ -387,16 +387,16 @@ namespace RevitToDWG
         /// </summary>
         private void butSave_Click(object sender, EventArgs e)
         {
-            string col_1 = Enum.GetName(typeof(LayerStandard.mappintablecolumns), LayerStandard.mappintablecolumns.Layerstandard);
-            string col_2 = Enum.GetName(typeof(LayerStandard.mappintablecolumns), LayerStandard.mappintablecolumns.Revit);
+            string layerStdColumn = Enum.GetName(typeof(LayerStandard.mappintablecolumns), LayerStandard.mappintablecolumns.Layerstandard);
+            string revitColumn = Enum.GetName(typeof(LayerStandard.mappintablecolumns), LayerStandard.mappintablecolumns.Revit);
 
             mappingTable.Rows.Clear();
             foreach (string revit in mappingsDict.Keys)
             {
                 DataRow dr = mappingTable.NewRow();
                 string layerStd = mappingsDict[revit];
-                dr[col_1] = layerStd;
-                dr[col_2] = revit;
+                dr[layerStdColumn] = layerStd;
+                dr[revitColumn] = revit;
                 mappingTable.Rows.Add(dr);
             }
 
