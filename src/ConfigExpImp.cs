@@ -158,7 +158,6 @@ namespace RevitToDWG
             // exist only in the old copy do not survive the export.
             if (listExpCfgs.Contains(cfgname))
             {
-                // Asks with the export text (it asked with OVERWRITE_CONF_IMP before).
                 dlgres = Utils.MsgYesNoForm1("OVERWRITE_CONF_EXP", cfgname, false);
                 if (dlgres != DialogResult.Yes) return;
                 // if not successful, abort

@@ -621,11 +621,10 @@ namespace RevitToDWG
                 foreach(string file in files) {
                     if (!file.EndsWith("csv"))
                         continue;
-                    // The file name is taken with Path.GetFileName (LastIndexOf('\\') missed it on
-                    // enumerated paths that use '/').
+                    // Path.GetFileName also finds the name on enumerated paths that use '/'.
                     string newF = path + @"\" + Path.GetFileName(file);
-                    // Overwrites: the user chose to keep using an existing folder (e.g. one left by
-                    // a configuration lost before), where File.Copy without overwrite threw.
+                    // Overwrites: the user may have chosen to keep using an existing folder, e.g. one
+                    // left by a lost configuration.
                     System.IO.File.Copy(file, newF, true);
                 }
                 // The template's settings are taken from its dictionary entry, so the template
@@ -652,8 +651,7 @@ namespace RevitToDWG
             // throws.
             IEnumerable<string> lsDirectories = System.IO.Directory.EnumerateDirectories(ReviToDWG_App.getBaseDir() + @"\LayerStandards");
             foreach (string directory in lsDirectories) {
-                // The folder name is taken with Path.GetFileName (LastIndexOf(@"\") missed it on
-                // enumerated paths that use '/').
+                // Path.GetFileName also finds the name on enumerated paths that use '/'.
                 string lsName = Path.GetFileName(directory);
                 LayerStandard ls = new LayerStandard();
                 ls.setName(lsName, false);

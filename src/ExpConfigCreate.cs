@@ -123,8 +123,7 @@ namespace RevitToDWG
                 bCreated = ReviToDWG_App.configManager.createNewConfig(textBoxNewConfig.Text, null, null);
             }
             // A name that was refused (empty or duplicate) or a creation that failed is neither
-            // made current nor added; the dialog stays open for another name (the result was
-            // ignored before).
+            // made current nor added; the dialog stays open for another name.
             if (!bCreated)
                 return;
 
